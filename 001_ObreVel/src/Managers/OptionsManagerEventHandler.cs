@@ -1,0 +1,12 @@
+using System.Windows;
+
+using ObreVel.Options;
+using ObreVel.Tuners;
+
+namespace ObreVel.Managers
+{
+    /// <summary>
+    /// Hands handlers the options Storage itself rather than an EventArgs wrapper.
+    /// </summary>
+    public delegate void OptionsManagerEventHandler(object sender, Storage storage);
+}

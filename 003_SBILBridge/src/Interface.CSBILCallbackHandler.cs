@@ -1,0 +1,33 @@
+using SBILBridge;
+
+internal unsafe partial class Module
+{
+    #region CSBILCallbackHandler
+
+    /// <summary>
+    /// Native notification entry point; it always reports 0, whatever happens while firing the
+    /// event.
+    /// </summary>
+    internal static int CSBILCallbackHandler_NotifyEvent(
+        CSBILCallbackHandler* this_,
+        ISMNotify.SParams* notifyParamsRef)
+    {
+        int localResult;
+
+        // Notifications without data raise no managed event.
+        if (null != notifyParamsRef->sbilDataPtr)
+        {
+            var eventArgsPtr = new SBILEventArgs(
+                notifyParamsRef);
+            // The handler base sits 4 bytes into the native object, behind its first pointer-sized
+            // field.
+            CallbackHandlerBaseFireEvent(
+                (CCallbackHandlerBase*)((byte*)this_ + 4),
+                eventArgsPtr);
+        }
+
+        localResult = 0;
+        return localResult;
+    }
+    #endregion
+}

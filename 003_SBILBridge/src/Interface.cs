@@ -1,0 +1,110 @@
+namespace SBILBridge
+{
+    using System.Runtime.InteropServices;
+    using System.Windows.Forms;
+
+    public unsafe partial class Interface : Disposable
+    {
+        #region public methods
+
+        /// <summary>
+        /// Reference equality: two wrappers are equal when they hold the same IUnknown pointer,
+        /// even if they are different objects. A null argument gives false.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.I1)]
+        public bool IsEqual(
+            Interface request)
+        {
+            bool localResult;
+
+            if (null == request)
+                localResult = false;
+            else if ((IUnknown*)this.GetIUnknown() == request.GetIUnknown())
+                localResult = true;
+            else
+                localResult = false;
+
+            return localResult;
+        }
+
+        #endregion
+    }
+}
+
+namespace SBILBridge
+{
+    using System.Runtime.InteropServices;
+    using System.Windows.Forms;
+
+    public unsafe partial class Interface
+    {
+        #region private members
+
+        private IUnknown* m_interfacePtr;
+
+        #endregion
+
+        #region constructors
+
+        /// <summary>
+        /// Takes its own reference on the pointer. If AddRef throws, the object is marked disposed
+        /// so no Release is done later for a reference that was never taken.
+        /// </summary>
+        internal Interface(
+            IUnknown* interfacePtr)
+        {
+            m_interfacePtr = interfacePtr;
+
+            bool localDtorState0;
+
+            localDtorState0 = false;
+            try
+            {
+                this.AddRef();
+                localDtorState0 = true;
+            }
+            finally
+            {
+                if (false == localDtorState0)
+                    base.Dispose(true);
+            }
+        }
+        #endregion
+
+        #region internal methods
+
+        internal IUnknown* GetIUnknown()
+        {
+            IUnknown* result;
+
+            result = m_interfacePtr;
+
+            return result;
+        }
+        #endregion
+
+        #region Finalizers
+
+        /// <summary>
+        /// The interface is released first; the finally block still marks the object disposed if
+        /// releasing throws.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    this.ReleaseInterface();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+                base.Dispose(false);
+        }
+        #endregion
+    }
+}
