@@ -62,7 +62,7 @@ namespace SBILBridge
                // SBILUninitialize runs only while the base still holds a native pointer, and it
                // runs before base dispose.
                if (null != SBILCore)
-                  SBILBridge.Module.SBILUninitialize(0);
+                  Module.SBILUninitialize(0);
             }
             finally
             {

@@ -113,6 +113,18 @@ namespace SBILBridge
          }
       }
 
+      public unsafe Request LoadConfig(DeviceConfigFlags flags)
+      {
+         ISMRequest* requestPtr = null;
+         return Helpers.CreateRequest(IUnknown.CallForRequest((IUnknown*)SBILDevice, 3, (uint)flags, &requestPtr), requestPtr);
+      }
+
+      public unsafe Request SaveConfig(DeviceConfigFlags flags)
+      {
+         ISMRequest* requestPtr = null;
+         return Helpers.CreateRequest(IUnknown.CallForRequest((IUnknown*)SBILDevice, 4, (uint)flags, &requestPtr), requestPtr);
+      }
+
       #region Member Call Handlers
       private void OnSBILEvent(SBILEventArgs eventArgsPtr)
       {

@@ -7,7 +7,7 @@ namespace SBILBridge
    /// </summary>
    public class EnumeratedProperty : Property
    {
-      unsafe internal EnumeratedProperty(ISMPropSet *sbilPropSetPtr, SBILProperty propId, std.PropertyInfo *sbilInfoRef, std.PropertyValue *sbilValueRef)
+      unsafe internal EnumeratedProperty(ISMPropSet *sbilPropSetPtr, SBILProperty propId, std.SInfoAutoPtr *sbilInfoRef, std.CSMValueAutoPtr *sbilValueRef)
       :  base(sbilPropSetPtr, propId, sbilInfoRef, sbilValueRef)
       {
       }
@@ -46,7 +46,7 @@ namespace SBILBridge
          get {
             // The index goes to the native call unchecked, so the caller must keep it within
             // EnumCount.
-            return (int)SBILBridge.Module.PropEnumGetEnumValueVB(m_sbilValueInfoPtr, index);
+            return (int)Module.PropEnumGetEnumValueVB(m_sbilValueInfoPtr, index);
          }
       }
       #endregion

@@ -164,7 +164,7 @@ namespace SBILBridge {
             /// collection reads as empty.
             /// </summary>
             private unsafe void FreeKeys() {
-                Module.delete((void*) this.m_keysPtr);
+                Module.operator_delete((void*) this.m_keysPtr);
                 this.m_keysPtr = null;
                 this.m_keyCount = 0;
             }
@@ -176,11 +176,11 @@ namespace SBILBridge {
             public unsafe void Add(Input.KeyInfo key) {
                 ISBInput.SKeyInfo* keysPtr;
                 uint len = ((uint) this.m_keyCount) + 1;
-                keysPtr = (ISBInput.SKeyInfo*) Module.@new(len * 8);
+                keysPtr = (ISBInput.SKeyInfo*) Module.operator_new(len * 8);
                 if (this.m_keysPtr != null)
                 {
                     Module.memcpy((void*) keysPtr, (void*) this.m_keysPtr, this.m_keyCount * 8);
-                    Module.delete((void*) this.m_keysPtr);
+                    Module.operator_delete((void*) this.m_keysPtr);
                 }
                 // Entry layout: the key byte at offset 0, the delay as a 32-bit int at offset 4.
                 byte* entryPtr = ((byte*) keysPtr) + (this.m_keyCount * 8);

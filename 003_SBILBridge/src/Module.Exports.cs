@@ -28,6 +28,14 @@ namespace SBILBridge
     /// </summary>
     public class Debug
     {
+        /// <summary>
+        /// Trace levels by module.
+        /// </summary>
+        public static class MODULE
+        {
+            public const int MOD_SDK = 0;
+        }
+
         #region public methods
 
         public static void WriteTraceInformation(

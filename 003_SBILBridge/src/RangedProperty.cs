@@ -3,7 +3,7 @@ namespace SBILBridge {
     using System.Runtime.InteropServices;
 
     public class RangedProperty : Property {
-        internal unsafe RangedProperty(ISMPropSet* sbilPropSetPtr, SBILProperty propId, tagPROPVARIANTInfoEx* sbilInfoRef, tagPROPVARIANTEx* sbilValueRef) : base(sbilPropSetPtr, propId, sbilInfoRef, sbilValueRef) {
+        internal unsafe RangedProperty(ISMPropSet* sbilPropSetPtr, SBILProperty propId, std.SInfoAutoPtr* sbilInfoRef, std.CSMValueAutoPtr* sbilValueRef) : base(sbilPropSetPtr, propId, sbilInfoRef, sbilValueRef) {
         }
 
         private void ReleaseManaged() {

@@ -7,6 +7,15 @@ namespace SBILBridge
    /// </summary>
    public class VideoSampleData : Disposable
    {
+      internal unsafe VideoSampleData(tagBITMAPINFOHEADER *headerPtr, byte *dataPtr, uint dataSize)
+      {
+         m_width         = headerPtr->biWidth;
+         m_height        = headerPtr->biHeight;
+         m_bitsPerPixel  = headerPtr->biBitCount;
+         m_pixelsPtr     = new IntPtr(dataPtr);
+         m_pixelDataSize = (int)dataSize;
+      }
+
       #region Dispose
       protected override void Dispose(bool disposing)
       {
