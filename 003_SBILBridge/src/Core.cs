@@ -14,6 +14,7 @@ namespace SBILBridge
          try
          {
             m_sbilEventTranslatorPtr.SBILAsyncEvent += new SBILBridge.SBILEventTranslator.SBILAsyncEventHandler(OnSBILEvent);
+            ISBIL.SetNotifySink(SBILCore, m_sbilEventTranslatorPtr.SMNotifyInterface);
             isConstructorSuccessful = true;
          }
          finally
@@ -109,6 +110,6 @@ namespace SBILBridge
       #endregion
 
       static private Core m_corePtr = null;
-      private SBILEventTranslator m_sbilEventTranslatorPtr;
+      private SBILEventTranslator m_sbilEventTranslatorPtr = new SBILEventTranslator();
    }
 }

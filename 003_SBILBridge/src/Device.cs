@@ -143,7 +143,7 @@ namespace SBILBridge
       }
       #endregion
 
-      private SBILEventTranslator m_sbilEventTranslatorPtr;
+      private SBILEventTranslator m_sbilEventTranslatorPtr = new SBILEventTranslator();
       private SBILEventTranslator m_notificationTranslatorPtr;
    }
 }

@@ -7,7 +7,7 @@ namespace SBILBridge {
     public partial class Input : PropSet, IConfigurable<InputConfigFlags> {
         private AsyncEventHandler m_asyncEvent;
 
-        private SBILEventTranslator m_sbilEventTranslatorPtr;
+        private SBILEventTranslator m_sbilEventTranslatorPtr = new SBILEventTranslator();
 
         /// <summary>
         /// Runs the base constructor first, then subscribes to the event translator; if the

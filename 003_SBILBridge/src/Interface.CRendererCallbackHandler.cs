@@ -48,9 +48,9 @@ internal unsafe partial class Module
             dataPtr,
             dataSize);
 
-        // Same 4-byte offset to the handler base as in the notify handler.
+        // Same pointer-sized offset to the handler base as in the notify handler.
         CallbackHandlerBaseFireEvent(
-            (CCallbackHandlerBase*)((byte*)this_ + 4),
+            (CCallbackHandlerBase*)((byte*)this_ + sizeof(void*)),
             eventArgsPtr);
     }
 

@@ -19,10 +19,9 @@ internal unsafe partial class Module
         {
             var eventArgsPtr = new SBILEventArgs(
                 notifyParamsRef);
-            // The handler base sits 4 bytes into the native object, behind its first pointer-sized
-            // field.
+            // The handler base sits behind the native object's first pointer-sized field.
             CallbackHandlerBaseFireEvent(
-                (CCallbackHandlerBase*)((byte*)this_ + 4),
+                (CCallbackHandlerBase*)((byte*)this_ + sizeof(void*)),
                 eventArgsPtr);
         }
 

@@ -97,13 +97,12 @@ internal unsafe partial class Module
         System.Runtime.InteropServices.GCHandle handle2;
         System.IntPtr thisHandlePtr;
 
-        // The handle values are read as 32-bit integers, which matches only a 32-bit process.
-        thisHandlePtr = new System.IntPtr(*(Int32*)&(this_->thisHandlePtr));
+        thisHandlePtr = *(System.IntPtr*)&(this_->thisHandlePtr);
         handle2 = (GCHandle)thisHandlePtr;
         System.Threading.Monitor.Enter(handle2.Target);
 
         {
-            System.IntPtr eventArgsHandlePtr = new System.IntPtr(*(Int32*)&(this_->eventArgsPtr));
+            System.IntPtr eventArgsHandlePtr = *(System.IntPtr*)&(this_->eventArgsPtr);
             GCHandle eventArgsHandle = (GCHandle)eventArgsHandlePtr;
             eventArgsHandle.Target = eventArgsPtr;
         }
@@ -111,7 +110,7 @@ internal unsafe partial class Module
         {
             // The lock handle is read a second time here; it has to resolve to the same object
             // that was entered, or Monitor.Exit throws.
-            System.IntPtr thisHandlePtr_ = new System.IntPtr(*(Int32*)&(this_->thisHandlePtr));
+            System.IntPtr thisHandlePtr_ = *(System.IntPtr*)&(this_->thisHandlePtr);
             GCHandle handle2_ = (GCHandle)thisHandlePtr_;
             System.Threading.Monitor.Exit(handle2_.Target);
         }
@@ -127,10 +126,10 @@ internal unsafe partial class Module
         var callbackHandlePtr = (CCallbackHandlerBase*)callbackHandlerPtr;
         int localResult;
 
-        var eventArgs = ((GCHandle)new System.IntPtr(*(Int32*)&(callbackHandlePtr->eventArgsPtr))).Target;
+        var eventArgs = ((GCHandle)(*(System.IntPtr*)&(callbackHandlePtr->eventArgsPtr))).Target;
 
         var thisDelegate = (SBILBridge.EventTranslator)((GCHandle)
-                new System.IntPtr(*(Int32*)&(callbackHandlePtr->eventHandlerPtr))).Target;
+                (*(System.IntPtr*)&(callbackHandlePtr->eventHandlerPtr))).Target;
 
         thisDelegate.Translate(eventArgs);
 
@@ -145,19 +144,19 @@ internal unsafe partial class Module
     [DebuggerStepThrough]
     internal static void GCHandle_Free(GCRootTranslator* gcHandlePtr)
     {
-        var handle = (GCHandle)new System.IntPtr(*(Int32*)gcHandlePtr);
+        var handle = (GCHandle)(*(System.IntPtr*)gcHandlePtr);
         handle.Free();
 
-        *(uint*)gcHandlePtr = 0u;
+        *(System.IntPtr*)gcHandlePtr = System.IntPtr.Zero;
     }
 
     [DebuggerStepThrough]
     internal static void GCHandle_Free(GCRootObject* gcHandlePtr)
     {
-        var handle = (GCHandle)new System.IntPtr(*(Int32*)gcHandlePtr);
+        var handle = (GCHandle)(*(System.IntPtr*)gcHandlePtr);
         handle.Free();
 
-        *(uint*)gcHandlePtr = (0u);
+        *(System.IntPtr*)gcHandlePtr = System.IntPtr.Zero;
     }
 
     /// <summary>

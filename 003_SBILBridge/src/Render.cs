@@ -173,8 +173,8 @@ namespace SBILBridge
       }
       #endregion
 
-      private SBILEventTranslator     m_sbilEventTranslatorPtr;
-      private RendererEventTranslator m_rendererEventTranslatorPtr;
+      private SBILEventTranslator     m_sbilEventTranslatorPtr = new SBILEventTranslator();
+      private RendererEventTranslator m_rendererEventTranslatorPtr = new RendererEventTranslator();
       private VideoSampleEventHandler m_videoEventHandlerPtr;
       private bool                    m_isStopped;
    }

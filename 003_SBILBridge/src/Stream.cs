@@ -102,6 +102,6 @@ namespace SBILBridge
       }
       #endregion
 
-      private SBILEventTranslator m_sbilEventTranslatorPtr;
+      private SBILEventTranslator m_sbilEventTranslatorPtr = new SBILEventTranslator();
    }
 }
