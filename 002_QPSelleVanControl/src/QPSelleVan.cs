@@ -1462,7 +1462,7 @@ namespace QPSelleVanControl
 			Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey( k.ToString(), true );
 			regKey.DeleteSubKey( "Control", false );
 			Microsoft.Win32.RegistryKey inprocServer32 = regKey.OpenSubKey( "InprocServer32", true );
-			inprocServer32.DeleteSubKey( "CodeBase", false );
+			inprocServer32.DeleteValue( "CodeBase", false );
 			inprocServer32.Close();
 			regKey.Close();
 		}

@@ -10,6 +10,17 @@ namespace ObreVel.Controls
 	/// </summary>
 	public class RemoteButton : Canvas  
 	{
+		/// <summary>
+		/// The cell within a state value's three: normal, hover, pressed; disabled has its own cell.
+		/// </summary>
+		protected enum InternalStates : byte
+		{
+			Normal,
+			MouseOverNotPressed,
+			MousePressed,
+			Disabled
+		}
+
 		int _remoteCommand;
 		string _shortCut;
 		string _Id;

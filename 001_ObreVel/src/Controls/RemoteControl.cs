@@ -14,8 +14,6 @@ using System.Windows.Media.Imaging;
 
 namespace ObreVel.Controls
 {
-    public delegate void RemoteEventHandler(object sender, RemoteEventArgs e);
-
     /// <summary>
     /// Control that builds a skinned remote from its template, maps each RemoteButton to an IR key
     /// and reports presses through RemoteEvent.
@@ -106,7 +104,7 @@ namespace ObreVel.Controls
                     {
                         skinStylesPart = package.GetPart(new Uri("/" + skinFilename, UriKind.Relative));
                         MemoryStream skinStylesMemoryStream = new MemoryStream();
-                        Utilities.PackageUtils.CopyStream(skinStylesPart.GetStream(), skinStylesMemoryStream);
+                        Utilities.CryptoMemoryStream.CopyStream(skinStylesPart.GetStream(), skinStylesMemoryStream);
                         // XamlReader.Load reads from the stream's current position, which
                         // CopyStream leaves in place.
                         ResourceDictionary resourceDictionarySkin = (ResourceDictionary)XamlReader.Load(skinStylesMemoryStream);
@@ -147,7 +145,7 @@ namespace ObreVel.Controls
                     {
                         skinStylesPart = package.GetPart(new Uri("/" + skinFilename, UriKind.Relative));
                         MemoryStream skinStylesMemoryStream = new MemoryStream();
-                        Utilities.PackageUtils.CopyStream(skinStylesPart.GetStream(), skinStylesMemoryStream);
+                        Utilities.CryptoMemoryStream.CopyStream(skinStylesPart.GetStream(), skinStylesMemoryStream);
                         ResourceDictionary resourceDictionarySkin = (ResourceDictionary)XamlReader.Load(skinStylesMemoryStream);
 
                         this.Resources.MergedDictionaries.Add(resourceDictionarySkin);

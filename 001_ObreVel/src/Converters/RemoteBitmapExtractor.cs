@@ -62,7 +62,7 @@ namespace ObreVel.Converters
                     try
                     {
                         Stream fromStr = new MemoryStream();
-                        PackageUtils.CopyStream(packagePart.GetStream(), fromStr);
+                        CryptoMemoryStream.CopyStream(packagePart.GetStream(), fromStr);
 
                         bi.BeginInit();
                         // OnLoad decodes the bitmap right away, so the image does not depend on

@@ -73,7 +73,7 @@ namespace ObreVel.Favorites
                 using (FileStream inFile = new FileStream(fav.ImagePath, FileMode.Open))
                 {
                     fav.BitmapStream = new MemoryStream();
-                    PackageUtils.CopyStream(inFile, fav.BitmapStream);
+                    CryptoMemoryStream.CopyStream(inFile, fav.BitmapStream);
                 }
             }
 
@@ -103,7 +103,7 @@ namespace ObreVel.Favorites
                     documentUri = PackUriHelper.ResolvePartUri(new Uri("/", UriKind.Relative), rel.TargetUri);
                     documentPart = package.GetPart(documentUri);
                     //Unpackage the xml
-                    PackageUtils.CopyStream(documentPart.GetStream(), ms);
+                    CryptoMemoryStream.CopyStream(documentPart.GetStream(), ms);
 
                     ms.Position=0;
                 }
@@ -118,7 +118,7 @@ namespace ObreVel.Favorites
                         resourceUri = PackUriHelper.ResolvePartUri(documentPart.Uri, rel.TargetUri);
                         imagePart = package.GetPart(resourceUri);
                         resourceMS = new MemoryStream();
-                        PackageUtils.CopyStream(imagePart.GetStream(), resourceMS);
+                        CryptoMemoryStream.CopyStream(imagePart.GetStream(), resourceMS);
                         resourceMS.Position = 0;
                         if (!resources.ContainsKey(resourceUri.ToString().TrimStart(new Char[] {'/'})))
                             resources.Add(resourceUri.ToString().TrimStart(new Char[] {'/'}), resourceMS);
@@ -160,7 +160,7 @@ namespace ObreVel.Favorites
                 byte[] info = encoding.GetBytes(GenerateXml());
                 using (MemoryStream infoStream = new MemoryStream(info))
                 {
-                    PackageUtils.CopyStream(infoStream, documentPart.GetStream());
+                    CryptoMemoryStream.CopyStream(infoStream, documentPart.GetStream());
                 }
 
                 package.CreateRelationship(documentPart.Uri, TargetMode.Internal, PackageRelationshipType);
@@ -184,7 +184,7 @@ namespace ObreVel.Favorites
 
                                 outStream.Position = 0;
 
-                                PackageUtils.CopyStream(outStream, imagePart.GetStream());
+                                CryptoMemoryStream.CopyStream(outStream, imagePart.GetStream());
                             }
 
                             documentPart.CreateRelationship(new Uri("../" + fav.ImagePath, UriKind.Relative), TargetMode.Internal, ResourceRelationshipType);
@@ -210,7 +210,7 @@ namespace ObreVel.Favorites
                 pItem.SetAttribute("Number", fav.Number.ToString());
                 pItem.SetAttribute("Caption", fav.Caption);
                 pItem.SetAttribute("IsImage", fav.IsImage ? "true" : "false");
-                pItem.SetAttribute("Type", fav.Type == Favorite.FavoriteType.FAVORITE_TYPE_CHANNEL ? "channel" : "command");
+                pItem.SetAttribute("Type", fav.Type == Favorite.FavoriteType.channel ? "channel" : "command");
                 pItem.SetAttribute("Image", fav.ImagePath);
                 pItem.SetAttribute("Description", fav.Description);
             }
@@ -239,7 +239,7 @@ namespace ObreVel.Favorites
                     Favorite item = new Favorite();
 
                     item.Caption = XamlHelpers.GetXmlAttribute(o1, "Caption");
-                    item.Type = XamlHelpers.GetXmlAttribute(o1, "Type") == "channel" ? Favorite.FavoriteType.FAVORITE_TYPE_CHANNEL : Favorite.FavoriteType.FAVORITE_TYPE_COMMAND;
+                    item.Type = XamlHelpers.GetXmlAttribute(o1, "Type") == "channel" ? Favorite.FavoriteType.channel : Favorite.FavoriteType.command;
                     item.IsImage = XamlHelpers.GetXmlAttribute(o1, "IsImage") == "true" ? true : false;
                     item.Number = XamlHelpers.ParseInt(XamlHelpers.GetXmlAttribute(o1, "Number"));
                     item.Description = XamlHelpers.GetXmlAttribute(o1, "Description");
@@ -282,7 +282,7 @@ namespace ObreVel.Favorites
 
                         CabinetLibrary.AStream aStreamFavs = new CabinetLibrary.AStream(CabinetLibrary.GetFileStream(favFileName));
                         MemoryStream ms = new MemoryStream();
-                        PackageUtils.CopyStream(aStreamFavs, ms);
+                        CryptoMemoryStream.CopyStream(aStreamFavs, ms);
 
                         ParseSpfXml(ms);
                     }
@@ -322,7 +322,7 @@ namespace ObreVel.Favorites
 
                     item.Id= XamlHelpers.GetXmlAttribute(o1,"id");
                     item.Caption = XamlHelpers.GetXmlAttribute(o1, "caption");
-                    item.Type = XamlHelpers.GetXmlAttribute(o1, "type") == "channel" ? Favorite.FavoriteType.FAVORITE_TYPE_CHANNEL : Favorite.FavoriteType.FAVORITE_TYPE_COMMAND;
+                    item.Type = XamlHelpers.GetXmlAttribute(o1, "type") == "channel" ? Favorite.FavoriteType.channel : Favorite.FavoriteType.command;
                     item.IsImage = XamlHelpers.GetXmlAttribute(o1, "is.image") == "true" ? true : false;
                     item.Number = XamlHelpers.ParseInt(XamlHelpers.GetXmlAttribute(o1, "number"));
                     item.Description = XamlHelpers.GetXmlAttribute(o1, "description");
@@ -332,7 +332,7 @@ namespace ObreVel.Favorites
                     {
                         CabinetLibrary.AStream imagestream = new CabinetLibrary.AStream(CabinetLibrary.GetFileStream(item.ImagePath));
                         item.BitmapStream = new MemoryStream();
-                        PackageUtils.CopyStream(imagestream, item.BitmapStream);
+                        CryptoMemoryStream.CopyStream(imagestream, item.BitmapStream);
                     }
 
 

@@ -1,7 +1,5 @@
 using System.Windows;
 
-using ObreVel.Options;
-using ObreVel.Tuners;
 
 namespace ObreVel.Managers
 {

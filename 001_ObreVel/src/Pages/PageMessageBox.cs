@@ -1,7 +1,4 @@
-using ObreVel.Helpers;
 using System.Windows.Controls;
-using ObreVel.Services;
-using ObreVel.PageObjects;
 using ObreVel.Managers;
 using System.Windows;
 using ObreVel.Pages;

@@ -7,8 +7,7 @@ using ObreVel.Managers;
 using ObreVel.Utilities;
 using System.IO;
 using System.ComponentModel;
-using IxmeRia.Core;
-using ObreVel.RemoteControl;
+using SlingSDK.Core;
 using ObreVel.Controls;
 
 namespace ObreVel.Pages
@@ -32,7 +31,7 @@ namespace ObreVel.Pages
 
         #region Private fields
 
-        private IxmeRia.Core.Player _player;
+        private SlingSDK.Core.Player _player;
         private BitmapSource _screenShot;
         private bool _makeScreenShot;
         private Image _videoImage;
@@ -123,7 +122,7 @@ namespace ObreVel.Pages
         }
 
         #region Public fields
-        public IxmeRia.Core.Player Player 
+        public SlingSDK.Core.Player Player 
         {
             get
             {

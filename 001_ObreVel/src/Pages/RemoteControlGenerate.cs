@@ -1,4 +1,3 @@
-using ObreVel.Remotes;
 
 namespace ObreVel.Pages
 {

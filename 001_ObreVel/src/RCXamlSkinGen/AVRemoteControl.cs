@@ -325,7 +325,7 @@ namespace RCXamlSkinGen
                             if (strCmdId.Length != 0)
                             {
                                 target.mapIRKeyToCmd[ucIRKey] = strCmdId;
-                                this.mapCmdToIRKey[strCmdId] = ucIRKey;
+                                target.mapCmdToIRKey[strCmdId] = ucIRKey;
 
                                 SCmdInfo info = new SCmdInfo();
                                 Boolean bLoaded = LoadCommandInfo(strCmdId, ref info);

@@ -13,6 +13,7 @@ using ObreVel.Utilities;
 using ObreVel.Favorites;
 
 using SBILBridge;
+using Input = SlingSDK.Core.Input;
 
 namespace ObreVel.Screens
 {

@@ -2,14 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Xml;
-using RCXamlSkinGen.Converters;
 using System.Windows.Controls;
 using ObreVel.Screens;
 using System.Text.RegularExpressions;
 using System.Windows.Media.Animation;
 using ObreVel.Controls;
-using RCXamlSkinGen.BackendStorage;
-using RCXamlSkinGen.Controls;
 using RCXamlSkinGen.RemoteDB;
 using System.Windows.Controls.Primitives;
 
