@@ -337,6 +337,16 @@ namespace QPSelleVanControl
 
 		}
 
+		/// <summary>
+		/// The control is ready once its window exists, after the host has created it and
+		/// subscribed to its events.
+		/// </summary>
+		protected override void OnCreateControl()
+		{
+			base.OnCreateControl();
+			RaiseInitialized();
+		}
+
 		protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
 		{
 			base.OnPaint(e);
@@ -970,6 +980,10 @@ namespace QPSelleVanControl
 
 		private void bunch_CreateDefault(object sender, ObreVel.Managers.Storage storage)
 		{
+			// The same defaults as bunch_Load gives for missing settings: stereo and 4:3.
+			SoundChannelLeft		= true;
+			SoundChannelRight		= true;
+			VideoAspectRatio		= SlingSDK.Core.PlayerAspectRatio.Ratio4x3;
 		}
 		#endregion
 
