@@ -811,8 +811,8 @@ namespace QPSelleVanControl
 		{
 			SBILBridge.Debug.WriteTraceInformation(0, "[QPSelleVan] OnIxdarelOpened");
 			// On a successful open, an unconfigured box raises only UnconfiguredIxdarelConnected
-			// and does not play. A configured box raises IxdarelConnected, sets the audio
-			// channels without applying them, then starts playback.
+			// and does not play. A configured box raises IxdarelConnected, starts playback, then
+			// applies the audio channels to the stream.
 			if (eventArgs.Status == SlingSDK.Requests.RequestCompletionStatus.Success)
 			{
 				SlingSDK.Core.Ixdarel ixdarel = sender as SlingSDK.Core.Ixdarel;
@@ -831,10 +831,10 @@ namespace QPSelleVanControl
 				else
 				{
 					RaiseIxdarelConnected();
-					// The audio type is set but not applied here, because StartStream follows and
-					// the stream is not running yet.
-					setSoundChannels( false );
+					// The video page gets the player, and with it the stream, only in StartStream,
+					// so the audio type is set after it.
 					StartStream();
+					setSoundChannels();
 				}
 			}
 			else

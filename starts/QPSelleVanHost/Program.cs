@@ -32,6 +32,13 @@ internal static class Program
         control.StreamStopped += () => write("stream stopped");
         control.BtnStopVideoPressed += () => { write("stop pressed"); control.StopStream(); };
         control.BtnScreenShotPressed += () => write("screenshot pressed");
+        control.BtnReturnPressed += () => write("return pressed");
+        control.BtnQuickPlayPressed += () => write("quick play pressed");
+        control.BtnLaunchSelleVanPressed += () => write("launch pressed");
+        control.BtnHelpPressed += () => write("help pressed");
+        control.MenuAboutPressed += () => write("about pressed");
+        control.BtnMinimizePressed += () => write("minimize pressed");
+        control.BtnRestorePressed += () => write("restore pressed");
         control.BtnClosePressed += () => form.Close();
         form.FormClosing += (sender, e) => control.Deinitialize();
 
