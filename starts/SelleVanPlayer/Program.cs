@@ -38,6 +38,10 @@ internal static class Program
         var language = new LanguageManager();
         language.LoadFromFile(basePath + "\\Language.xml");
         var window = new SelleVanWindow { Width = 800, Height = 600 };
+        // A window built in code takes its skin style only once initialized; until then it has
+        // no template to apply.
+        window.BeginInit();
+        window.EndInit();
         window.ApplyTemplate();
         window.languageManager = language;
         var screenPlayer = (ScreenPlayer)window.Template.FindName("PART_screenPlayer", window);

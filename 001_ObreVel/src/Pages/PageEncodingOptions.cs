@@ -103,10 +103,7 @@ namespace ObreVel.Pages
             FrameworkElementFactory labelVideoResolution = new FrameworkElementFactory(typeof(Label), "PART_labelVideoResolution");
             FrameworkElementFactory labelAudioBitrate = new FrameworkElementFactory(typeof(Label), "PART_labelAudioBitrate");
 
-            // The target type is PageIxdarelDirectory, not this page; ControlTemplate checks the
-            // target type when applied, so this only works if that type is assignable from
-            // PageEncodingOptions.
-            template = new ControlTemplate(typeof(PageIxdarelDirectory));
+            template = new ControlTemplate(typeof(PageEncodingOptions));
             template.VisualTree = rootGrid;
             template.Seal();
             return template;

@@ -208,10 +208,10 @@ namespace ObreVel.Pages
                     textBoxFinderID.Text = "";
                 }
 
-                TextBox textBoxPassword = this.GetTemplateChild("PART_textBoxPassword") as TextBox;
+                PasswordBox textBoxPassword = this.GetTemplateChild("PART_passwordBoxPassword") as PasswordBox;
                 if (textBoxPassword != null)
                 {
-                    textBoxPassword.Text = "";
+                    textBoxPassword.Password = "";
                 }
             }
             else

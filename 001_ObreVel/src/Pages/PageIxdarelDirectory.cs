@@ -82,7 +82,7 @@ namespace ObreVel.Pages
                 new FrameworkElementFactory(typeof(Grid), "Grid");
 
             FrameworkElementFactory LabelDirectoryFactory =
-                new FrameworkElementFactory(typeof(Label), "PART_labelDirectory");
+                new FrameworkElementFactory(typeof(TextBlock), "PART_labelDirectory");
 
             FrameworkElementFactory ButtonWatchFactory =
                 new FrameworkElementFactory(typeof(Button), "PART_buttonWatch");

@@ -1333,12 +1333,13 @@ namespace ObreVel.Screens
                 return false;
             }
 
-            // The first accepted character opens a channel entry. The digit count restarts here,
-            // but the digit string is not cleared on this path.
+            // The first accepted character opens a channel entry with no digits, so digits left
+            // from a cancelled entry are not sent with the new ones.
             if (!bChannelInput)
             {
                 bChannelInput = true;
                 iChannelDigits = 0;
+                szChannelDigits = string.Empty;
             }
             
             if(ch=="*")
@@ -1375,9 +1376,8 @@ namespace ObreVel.Screens
                 FinishChannelInput(true);
             }
             else{
-                // Start on a running System.Timers.Timer does not reset its countdown. The
-                // deadline stays two seconds after the first start until FinishChannelInput stops
-                // the timer.
+                // Start alone does not reset a running System.Timers.Timer's countdown.
+                finishInputTimer.Stop();
                 finishInputTimer.Start();
             }
 
