@@ -47,21 +47,29 @@ internal unsafe partial class Module
     }
 
     /// <summary>
-    /// Allocates the three handles: the lock object and the translator are the translator itself,
-    /// the argument slot starts empty.
+    /// Builds a native handler (both kinds share one layout) with the given vtable. Of its three
+    /// handles the lock object and the translator are the translator itself, the argument slot
+    /// starts empty.
     /// </summary>
-    internal static void CallbackHandlerBaseInitialize(CCallbackHandlerBase* this_, EventTranslator translator)
+    internal static CSBILCallbackHandler* CallbackHandlerCreate(void** vtbl, EventTranslator translator)
     {
-        this_->thisHandlePtr.handle = GCHandle.ToIntPtr(GCHandle.Alloc(translator));
-        this_->eventArgsPtr.handle = GCHandle.ToIntPtr(GCHandle.Alloc(null));
-        this_->eventHandlerPtr.handle = GCHandle.ToIntPtr(GCHandle.Alloc(translator));
+        var handlerPtr = (CSBILCallbackHandler*)operator_new((uint)sizeof(CSBILCallbackHandler));
+        handlerPtr->lpVtbl = vtbl;
+        handlerPtr->handlerBase.thisHandlePtr.handle = GCHandle.ToIntPtr(GCHandle.Alloc(translator));
+        handlerPtr->handlerBase.eventArgsPtr.handle = GCHandle.ToIntPtr(GCHandle.Alloc(null));
+        handlerPtr->handlerBase.eventHandlerPtr.handle = GCHandle.ToIntPtr(GCHandle.Alloc(translator));
+        return handlerPtr;
     }
 
-    internal static void CallbackHandlerBaseRelease(CCallbackHandlerBase* this_)
+    internal static void CallbackHandlerDelete(void* handlerPtr)
     {
-        GCHandle_Free(&this_->thisHandlePtr);
-        GCHandle_Free(&this_->eventArgsPtr);
-        GCHandle_Free(&this_->eventHandlerPtr);
+        if (null == handlerPtr)
+            return;
+        var basePtr = &((CSBILCallbackHandler*)handlerPtr)->handlerBase;
+        GCHandle_Free(&basePtr->thisHandlePtr);
+        GCHandle_Free(&basePtr->eventArgsPtr);
+        GCHandle_Free(&basePtr->eventHandlerPtr);
+        operator_delete(handlerPtr);
     }
 
     internal static void CallbackHandlerBaseFireEvent(CCallbackHandlerBase* this_, object eventArgsPtr)
@@ -186,17 +194,12 @@ namespace SBILBridge
     {
         internal unsafe SBILEventTranslator()
         {
-            m_callbackHandlerPtr = (CSBILCallbackHandler*)Module.operator_new((uint)sizeof(CSBILCallbackHandler));
-            m_callbackHandlerPtr->lpVtbl = Module.SBILCallbackHandlerVtbl;
-            Module.CallbackHandlerBaseInitialize(&m_callbackHandlerPtr->handlerBase, this);
+            m_callbackHandlerPtr = (CSBILCallbackHandler*)Module.CallbackHandlerCreate(Module.SBILCallbackHandlerVtbl, this);
         }
 
         private unsafe void ReleaseCallbackHandler()
         {
-            if (null == m_callbackHandlerPtr)
-                return;
-            Module.CallbackHandlerBaseRelease(&m_callbackHandlerPtr->handlerBase);
-            Module.operator_delete(m_callbackHandlerPtr);
+            Module.CallbackHandlerDelete(m_callbackHandlerPtr);
             m_callbackHandlerPtr = null;
         }
     }
@@ -205,17 +208,12 @@ namespace SBILBridge
     {
         internal unsafe RendererEventTranslator()
         {
-            m_callbackHandlerPtr = (CRendererCallbackHandler*)Module.operator_new((uint)sizeof(CRendererCallbackHandler));
-            m_callbackHandlerPtr->lpVtbl = Module.RendererCallbackHandlerVtbl;
-            Module.CallbackHandlerBaseInitialize(&m_callbackHandlerPtr->handlerBase, this);
+            m_callbackHandlerPtr = (CRendererCallbackHandler*)Module.CallbackHandlerCreate(Module.RendererCallbackHandlerVtbl, this);
         }
 
         private unsafe void ReleaseCallbackHandler()
         {
-            if (null == m_callbackHandlerPtr)
-                return;
-            Module.CallbackHandlerBaseRelease(&m_callbackHandlerPtr->handlerBase);
-            Module.operator_delete(m_callbackHandlerPtr);
+            Module.CallbackHandlerDelete(m_callbackHandlerPtr);
             m_callbackHandlerPtr = null;
         }
     }
