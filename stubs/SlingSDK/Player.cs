@@ -3,6 +3,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Threading;
 using SBILBridge.Defs;
+using SlingSDK.Exceptions;
 using SlingSDK.Requests;
 
 namespace SlingSDK.Core
@@ -32,12 +33,15 @@ namespace SlingSDK.Core
         /// <summary>
         /// Starts the stream of an open session; Started and StreamingStarted follow after the call
         /// returns. A box another viewer uses fails with SbFwStrmNotAvailable unless forced.
+        /// While a start is still pending, a further Play throws ObjectBusyException.
         /// </summary>
         public void Play(StreamStartFlags flags)
         {
             if (Stream == null) throw new InvalidOperationException("No Ixdarel set.");
             if (Stream.State == StreamState.Running) return;
+            if (Stream.Starting) throw new ObjectBusyException();
             SlingStream stream = Stream;
+            stream.Starting = true;
             Ixdarel box = stream.CurrentIxdarel;
             Action<Action> post = Async.Capture();
             int error = !box.Session.IsOpened ? (int)SBILErrorCode.DeviceNotOpen
@@ -51,6 +55,7 @@ namespace SlingSDK.Core
             RequestCompletedEventArgs result = new RequestCompletedEventArgs(error);
             post(() =>
             {
+                stream.Starting = false;
                 Started?.Invoke(this, result);
                 stream.RaiseStarted(result);
                 if (error == 0) box.RaiseVideoLock();
@@ -81,6 +86,8 @@ namespace SlingSDK.Core
         /// <summary>Identifies the running frame thread; null while stopped.</summary>
         private volatile object _run;
         internal volatile StreamEncodeSettings Applied;
+        /// <summary>A Play of this stream waits for its result.</summary>
+        internal bool Starting;
 
         internal SlingStream(Player player, Ixdarel ixdarel)
         {
