@@ -729,6 +729,12 @@ namespace QPSelleVanControl
 						oldXAML.Ixdarel.DeviceOpened -= new SlingSDK.Core.Ixdarel.DeviceOpenedEventHandler(this.OnIxdarelOpened);
 						oldXAML.Ixdarel.DeviceClosed -= new SlingSDK.Core.Ixdarel.DeviceClosedEventHandler(this.OnIxdarelClosed);
 						oldXAML.Ixdarel.DeviceTakenover -= new SlingSDK.Core.Ixdarel.DeviceTakenoverEventHandler(this.OnIxdarelTakenover);
+						// The previous box's session is released; with its handlers detached, its
+						// close raises nothing here.
+						if (oldXAML.Ixdarel.Session.IsOpened)
+						{
+							oldXAML.Ixdarel.Session.Close();
+						}
 					}
 
 					_ixdarelDirectory.SelectIxdarel.Ixdarel.DeviceOpened += new SlingSDK.Core.Ixdarel.DeviceOpenedEventHandler(this.OnIxdarelOpened);

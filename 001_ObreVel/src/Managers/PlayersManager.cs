@@ -174,13 +174,16 @@ namespace ObreVel.Managers
 			if (this.Players.TryGetValue(Ixdarel, out playerStruct))
 			{
 				playerStruct.RemotePagePlayer(pagePlayVideo);
-				// When the last page for a box leaves, its stream events are unhooked, the player
-				// is stopped and the entry is dropped.
+				// When the last page for a box leaves, the entry is dropped; while the shared
+				// player still plays this box, its stream events are unhooked and it is stopped.
 				if (playerStruct.PagesCount < 1)
 				{
-					playerStruct.GetPlayer().Stream.StreamingStarted -= new SlingStream.StreamingStartedEventHandler(this.Stream_StreamingStarted);
-					playerStruct.GetPlayer().Stream.StreamingStopped -= new SlingStream.StreamingStoppedEventHandler(this.Stream_StreamingStopped);
-					playerStruct.Stop();
+					if (playerStruct.GetPlayer().Stream.CurrentIxdarel == Ixdarel)
+					{
+						playerStruct.GetPlayer().Stream.StreamingStarted -= new SlingStream.StreamingStartedEventHandler(this.Stream_StreamingStarted);
+						playerStruct.GetPlayer().Stream.StreamingStopped -= new SlingStream.StreamingStoppedEventHandler(this.Stream_StreamingStopped);
+						playerStruct.Stop();
+					}
 					this.Players.Remove(Ixdarel);
 				}
 			}
