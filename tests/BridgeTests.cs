@@ -38,6 +38,60 @@ public class BridgeTests
     }
 
     [Fact]
+    public void EventAfterAHandlerThrewIsStillDelivered()
+    {
+        var second = new ManualResetEvent(false);
+        using (var core = new Core())
+        {
+            core.AsyncEvent += args =>
+            {
+                if (args.Code == 1)
+                    throw new System.InvalidOperationException();
+                second.Set();
+            };
+
+            SBILStubNotify(1, 0);
+            SBILStubNotify(2, 0);
+
+            Assert.True(second.WaitOne(5000));
+        }
+    }
+
+    [Fact]
+    public void EventsStayOneAtATimeWhenTheLastInstanceIsReplacedDuringAHandler()
+    {
+        var handling = new ManualResetEvent(false);
+        var release = new ManualResetEvent(false);
+        var first = new Core();
+        first.AsyncEvent += args => { handling.Set(); release.WaitOne(5000); };
+        SBILStubNotify(1, 0);
+        Assert.True(handling.WaitOne(5000));
+        first.Dispose();
+
+        int running = 0, overlaps = 0, arrived = 0;
+        using (var core = new Core())
+        {
+            core.AsyncEvent += args =>
+            {
+                if (Interlocked.Increment(ref running) > 1)
+                    Interlocked.Increment(ref overlaps);
+                Thread.Sleep(100);
+                Interlocked.Decrement(ref running);
+                Interlocked.Increment(ref arrived);
+            };
+            release.Set();
+            Thread.Sleep(100);
+
+            SBILStubNotify(2, 0);
+            SBILStubNotify(3, 0);
+            for (int wait = 0; wait != 500 && arrived != 2; ++wait)
+                Thread.Sleep(10);
+        }
+        Assert.Equal(2, arrived);
+        Assert.Equal(0, overlaps);
+    }
+
+    [Fact]
     public void KeyCollectionGrowsAndEmptiesOnDispose()
     {
         var keys = new Input.KeyCollection();

@@ -128,9 +128,8 @@ namespace SBILBridge
       #region Member Call Handlers
       private void OnSBILEvent(SBILEventArgs eventArgsPtr)
       {
-         // Called on the monitor thread. The handler can change between the check and the call.
-         if (null != AsyncEvent)
-            AsyncEvent(eventArgsPtr);
+         // Called on the monitor thread.
+         raise_AsyncEvent(eventArgsPtr);
       }
 
       /// <summary>
@@ -138,8 +137,7 @@ namespace SBILBridge
       /// </summary>
       private void OnSBILDeviceEvent(SBILEventArgs eventArgsPtr)
       {
-         if (null != NotificationEvent)
-            NotificationEvent(eventArgsPtr);
+         raise_NotificationEvent(eventArgsPtr);
       }
       #endregion
 

@@ -71,7 +71,11 @@ namespace SBILBridge
             {
                m_eventQueuePtr           = new List<QueuedEvent>();
                m_eventToResumeQueueMonitorPtr = new AutoResetEvent(false);
-               m_eventQueueMonitorPtr    = new Thread(DoMonitoring);
+               // The thread is handed its own queue and signal, so a monitor that has not yet
+               // reached the stop marker of an earlier queue never drains this one.
+               List<QueuedEvent> eventQueuePtr = m_eventQueuePtr;
+               AutoResetEvent eventToResumeQueueMonitorPtr = m_eventToResumeQueueMonitorPtr;
+               m_eventQueueMonitorPtr    = new Thread(() => DoMonitoring(eventQueuePtr, eventToResumeQueueMonitorPtr));
                m_eventQueueMonitorPtr.Priority     = ThreadPriority.Normal;
                // A background thread does not keep the process alive if the queue is never
                // terminated.
@@ -174,20 +178,21 @@ namespace SBILBridge
       /// Events are delivered in FIFO order, one at a time. A handler that blocks holds up delivery
       /// for every translator.
       /// </summary>
-      private static void DoMonitoring()
+      private static void DoMonitoring(List<QueuedEvent> eventQueuePtr, AutoResetEvent eventToResumeQueueMonitorPtr)
       {
          QueuedEvent eventPtr = null;
          QueuedEventTranslator translatorPtr = null;
          object eventArgsRef = null;
+         object syncRootPtr = ((System.Collections.ICollection)eventQueuePtr).SyncRoot;
          while (true) {
-            m_eventToResumeQueueMonitorPtr.WaitOne();
+            eventToResumeQueueMonitorPtr.WaitOne();
             // The count is checked outside the lock. The lock is taken only for the removal, so
             // handlers run while the queue stays open to producers.
-            while (0 != m_eventQueuePtr.Count) {
-               Monitor.Enter(SyncRoot);
-               eventPtr = (QueuedEvent)m_eventQueuePtr[0];
-               m_eventQueuePtr.RemoveAt(0);
-               Monitor.Exit(SyncRoot);
+            while (0 != eventQueuePtr.Count) {
+               Monitor.Enter(syncRootPtr);
+               eventPtr = (QueuedEvent)eventQueuePtr[0];
+               eventQueuePtr.RemoveAt(0);
+               Monitor.Exit(syncRootPtr);
                if (null == eventPtr.Translator)
                {
                   eventPtr.Dispose();
@@ -196,15 +201,23 @@ namespace SBILBridge
 
                translatorPtr = eventPtr.Translator;
                eventArgsRef  = eventPtr.Arguments;
-               // Handler exceptions are not caught here. One would end the thread, and later
-               // events would sit in the queue undelivered.
-               translatorPtr.TranslateQueued(eventArgsRef);
-               if (null != eventPtr)
-                  eventPtr.Dispose();
+               // A handler's exception is dropped here, so the event is still disposed and the
+               // thread goes on delivering later events.
+               try
+               {
+                  translatorPtr.TranslateQueued(eventArgsRef);
+               }
+               catch (Exception)
+               {
+               }
+               finally
+               {
+                  if (null != eventPtr)
+                     eventPtr.Dispose();
+               }
             }
-            // The AutoResetEvent already cleared itself on wake. A Set that arrives during
-            // draining may be lost by this Reset if the count check already saw zero.
-            m_eventToResumeQueueMonitorPtr.Reset();
+            // The AutoResetEvent already cleared itself on wake, and a Set that arrives during
+            // draining stays set for the next wait.
          }
       }
 

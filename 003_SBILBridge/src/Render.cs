@@ -145,17 +145,19 @@ namespace SBILBridge
             // them and is disposed with them.
             if (false == m_isStopped)
             {
-               // Ownership of the frame passes to the subscriber. It is handed on even when no
-               // handler is attached.
+               // Ownership of the frame passes to the subscriber. With no handler attached it is
+               // disposed here.
                VideoSampleData samplePtr = ((VideoSampleEventArgs)eventArgsPtr).ReleaseFrameObject();
-               if (null != VideoSampleEvent)
-                  VideoSampleEvent(samplePtr);
+               VideoSampleEventHandler videoHandlerRef = VideoSampleEvent;
+               if (null != videoHandlerRef)
+                  videoHandlerRef(samplePtr);
+               else
+                  samplePtr.Dispose();
             }
          }
          else if (typePtr == typeof(AudioSampleEventArgs))
          {
-            if (null != AudioSampleEvent)
-               AudioSampleEvent();
+            raise_AudioSampleEvent();
          }
          else if (typePtr == typeof(RendererEventArgs))
          {

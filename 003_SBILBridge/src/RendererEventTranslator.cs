@@ -36,8 +36,9 @@ namespace SBILBridge
          // frames.
          if (eventArgsPtr.GetType() == typeof(VideoSampleEventArgs))
          {
-            if (null != RendererEvent)
-               RendererEvent(eventArgsPtr as VideoSampleEventArgs);
+            EventHandler rendererHandlerRef = RendererEvent;
+            if (null != rendererHandlerRef)
+               rendererHandlerRef(eventArgsPtr as VideoSampleEventArgs);
          }
          else
          {
@@ -48,8 +49,9 @@ namespace SBILBridge
       protected override void TranslateQueued(object eventArgsPtr)
       {
          // Audio and renderer events reach here on the monitor thread after being queued.
-         if (null != RendererEvent)
-            RendererEvent(eventArgsPtr);
+         EventHandler rendererHandlerRef = RendererEvent;
+         if (null != rendererHandlerRef)
+            rendererHandlerRef(eventArgsPtr);
       }
 
       protected override void Dispose(bool disposing)

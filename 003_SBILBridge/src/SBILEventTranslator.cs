@@ -20,13 +20,11 @@ namespace SBILBridge
       }
 
       /// <summary>
-      /// Runs on the shared monitor thread. The handler is read twice, so a concurrent unsubscribe
-      /// can leave it null at the invocation.
+      /// Runs on the shared monitor thread.
       /// </summary>
       protected override void TranslateQueued(object eventArgsPtr)
       {
-         if (null != SBILAsyncEvent)
-            SBILAsyncEvent((SBILEventArgs)eventArgsPtr);
+         raise_SBILAsyncEvent((SBILEventArgs)eventArgsPtr);
       }
 
       /// <summary>

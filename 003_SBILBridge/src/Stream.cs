@@ -95,10 +95,7 @@ namespace SBILBridge
       #region SBIL Event Receiver
       private void OnSBILEvent(SBILEventArgs eventArgsPtr)
       {
-         // Null-checked and invoked separately. A concurrent unsubscribe between the two can cause
-         // a null invocation.
-         if (AsyncEvent != null)
-            AsyncEvent(eventArgsPtr);
+         raise_AsyncEvent(eventArgsPtr);
       }
       #endregion
 
