@@ -330,8 +330,9 @@ namespace QPSelleVanControl
 			ObreVel.Core.TalneVioXAML.SlingCore.SrsAddress = "srs.slingmedia.com";
 			_ixdarelDirectory = new ObreVel.Core.TalneVioXAML();
 			// A WPF Application object must exist so the SDK templates can resolve the shared
-			// resources added in Initialize.
-			_app = new System.Windows.Application();
+			// resources added in Initialize. Only one may exist per process, so a later control
+			// shares the one already there.
+			_app = System.Windows.Application.Current ?? new System.Windows.Application();
 
 			Initialize();
 
@@ -371,12 +372,12 @@ namespace QPSelleVanControl
 			_host.Dock = System.Windows.Forms.DockStyle.Fill;
 
 			// These keys are looked up by the SDK templates, so they must not be renamed.
-			_app.Resources.Add("PathConverter", new ObreVel.Converters.PathConverter());
-			_app.Resources.Add("IndexConverter", new ObreVel.Converters.IndexConverter());
-			_app.Resources.Add("AutoPreviewModes", new ObreVel.Core.AutoPreviewModes());
-			_app.Resources.Add("SortModes", new ObreVel.Core.SortModes());
-			_app.Resources.Add("IxdarelDirectory", _ixdarelDirectory);
-			_app.Resources.Add("FavoritesDirectory", new ObreVel.Favorites.FavoritesBar());
+			_app.Resources["PathConverter"] = new ObreVel.Converters.PathConverter();
+			_app.Resources["IndexConverter"] = new ObreVel.Converters.IndexConverter();
+			_app.Resources["AutoPreviewModes"] = new ObreVel.Core.AutoPreviewModes();
+			_app.Resources["SortModes"] = new ObreVel.Core.SortModes();
+			_app.Resources["IxdarelDirectory"] = _ixdarelDirectory;
+			_app.Resources["FavoritesDirectory"] = new ObreVel.Favorites.FavoritesBar();
 
 			string base_path = ObreVel.Utilities.Utils.GetLocationSDKPath();
 			ObreVel.Favorites.FavoritesBar favoritesBar = (ObreVel.Favorites.FavoritesBar)_app.Resources["FavoritesDirectory"];
@@ -454,8 +455,8 @@ namespace QPSelleVanControl
 					}
 				}
 			}
-			// StaticPlayer is shared through a static member, so these handlers stay attached for
-			// the life of that player.
+			// StaticPlayer is shared through a static member, so these handlers are detached again
+			// in Deinitialize.
 			SlingSDK.Core.Player player = ObreVel.Managers.PlayerStruct.StaticPlayer;			
 			player.Started += new SlingSDK.Core.Player.StartedEventHandler(this.OnPlayerStarted);
 			player.Stopped += new SlingSDK.Core.Player.StoppedEventHandler(this.OnPlayerStopped);
@@ -473,6 +474,9 @@ namespace QPSelleVanControl
 			_optionsManager.SaveToFile();
 			
 			_ixdarelDirectory.UpdateProfile();
+			SlingSDK.Core.Player player = ObreVel.Managers.PlayerStruct.StaticPlayer;
+			player.Started -= new SlingSDK.Core.Player.StartedEventHandler(this.OnPlayerStarted);
+			player.Stopped -= new SlingSDK.Core.Player.StoppedEventHandler(this.OnPlayerStopped);
 			try
 			{
 				ObreVel.Pages.PagePlayVideo.PlayersManager.ReleasePlayers();
