@@ -249,23 +249,29 @@ namespace ObreVel.Core
             if (IsOpened)
             {
                 // Counters reset so a second call starts a new count. A callback left from an
-                // earlier run still adds to the new count.
+                // earlier run still adds to the new count, once per input, since the handler is
+                // attached only once.
                 _inputsToLoad = 0;
                 _inputsLoaded = 0;
 
                 foreach (SlingSDK.Core.Input input in Ixdarel.Inputs)
                 {
                     // Counted before LoadConfiguration, so a load that completes at once still
-                    // sees the full total when it finishes. A load that throws is swallowed but
-                    // stays counted, so InputsLoaded never fires.
+                    // sees the full total when it finishes. A load that throws is swallowed and
+                    // uncounted, so InputsLoaded still fires for the other inputs.
                     _inputsToLoad++;
 
+                    input.ConfigurationLoaded -= new SlingSDK.Core.Input.ConfigurationLoadedEventHandler(Input_ConfigurationLoaded);
                     input.ConfigurationLoaded += new SlingSDK.Core.Input.ConfigurationLoadedEventHandler(Input_ConfigurationLoaded);
                     try
                     {
                         input.LoadConfiguration();
                     }
-                    catch { }
+                    catch
+                    {
+                        _inputsToLoad--;
+                        input.ConfigurationLoaded -= new SlingSDK.Core.Input.ConfigurationLoadedEventHandler(Input_ConfigurationLoaded);
+                    }
                 }
             }
         }

@@ -19,7 +19,7 @@ namespace ObreVel.Core
         public static DependencyProperty CurrentIxdarelProperty = DependencyProperty.Register("CurrentIxdarel", typeof(IxdarelXAML), typeof(TalneVioXAML));
         public static DependencyProperty SelectIxdarelProperty = DependencyProperty.Register("SelectIxdarel", typeof(IxdarelXAML), typeof(TalneVioXAML));
         public static DependencyProperty CountIxdarelProperty = DependencyProperty.Register("CountIxdarel", typeof(int), typeof(TalneVioXAML));
-        public static DependencyProperty IxdarelListProperty = DependencyProperty.Register("IxdarelListProperty", typeof(IxdarelXAMLList), typeof(TalneVioXAML));
+        public static DependencyProperty IxdarelListProperty = DependencyProperty.Register("IxdarelList", typeof(IxdarelXAMLList), typeof(TalneVioXAML));
 
         private static SlingCore _slingCore = null;
 
@@ -47,6 +47,10 @@ namespace ObreVel.Core
         {
             SelectIxdarel = null;
             CurrentIxdarel = null;
+            _ixdarelDirectory.BoxAdded -= new IxdarelCollection.BoxAddedEventHandler(IxdarelDirectory_IxdarelAdded);
+            _ixdarelDirectory.BoxRemoved -= new IxdarelCollection.BoxRemovedEventHandler(IxdarelDirectory_IxdarelRemoved);
+            _ixdarelDirectory.BoxDiscovered -= new IxdarelCollection.BoxDiscoveredEventHandler(IxdarelDirectory_IxdarelDiscovered);
+            _ixdarelDirectory.BoxLost -= new IxdarelCollection.BoxLostEventHandler(IxdarelDirectory_IxdarelLost);
             IxdarelList.DisposeManagedResources();
         }
 
@@ -205,10 +209,10 @@ namespace ObreVel.Core
         /// <param name="FileNameProfile"></param>
         public void LoadProfile(String FileNameProfile)
         {
-            // The name is stored before loading, so UpdateProfile later saves back to this file
-            // even if the load throws.
-            _fileNameProfile = FileNameProfile;
+            // The name is stored only after the load succeeds, so UpdateProfile never saves a
+            // partly loaded directory over this file.
             _ixdarelDirectory.LoadFromProfileFile(FileNameProfile, ProfileType.FilePC);
+            _fileNameProfile = FileNameProfile;
 
         } // LoadProfile
 

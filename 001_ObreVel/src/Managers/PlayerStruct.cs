@@ -26,7 +26,7 @@ namespace ObreVel.Managers
 		/// Every instance uses this one process-wide player; only the most recent instance receives
 		/// its events.
 		/// </summary>
-		private static Player _player;
+		internal static Player _player;
 
 		private static PlayerStruct _playerStruct;
 

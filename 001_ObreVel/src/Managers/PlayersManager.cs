@@ -138,6 +138,11 @@ namespace ObreVel.Managers
 			PlayerStruct playerStruct;
 			if (this.Players.TryGetValue(eventArgs.Ixdarel, out playerStruct))
 			{
+				if (playerStruct.GetPlayer().Stream.CurrentIxdarel == eventArgs.Ixdarel)
+				{
+					playerStruct.GetPlayer().Stream.StreamingStarted -= new SlingStream.StreamingStartedEventHandler(this.Stream_StreamingStarted);
+					playerStruct.GetPlayer().Stream.StreamingStopped -= new SlingStream.StreamingStoppedEventHandler(this.Stream_StreamingStopped);
+				}
 				playerStruct.Stop();
 				this.Players.Remove(eventArgs.Ixdarel);
 			}
@@ -160,8 +165,8 @@ namespace ObreVel.Managers
 				}
 				else
 				{
-					// The wrapper has already been added to Players before this throw, so a retry
-					// finds it without hooked stream events.
+					// The wrapper is dropped again before this throw, so a retry creates a new one.
+					this.Players.Remove(Ixdarel);
 					throw new InvalidOperationException("Stream is not available.");
 				}
 			}
@@ -234,7 +239,7 @@ namespace ObreVel.Managers
 						// in that case the started event is not forwarded.
 						playerStruct.GetIxdarelXAML().IsNotSupportedVideoResolution = ((eventArgs.Result as SBILRequestError).ErrorCode == -1842020351);
 					}
-					if (!playerStruct.GetIxdarelXAML().IsNotSupportedVideoResolution)
+					if (playerStruct.GetIxdarelXAML() == null || !playerStruct.GetIxdarelXAML().IsNotSupportedVideoResolution)
 					{
 						if (this.streamingStartedHandler != null)
 						{
@@ -281,8 +286,9 @@ namespace ObreVel.Managers
 				}
 				this.Players.Clear();
 				// The shared player is disposed after all wrappers have stopped; later wrappers
-				// still get this same instance from StaticPlayer.
+				// get a new one from StaticPlayer.
 				PlayerStruct.StaticPlayer.Dispose();
+				PlayerStruct._player = null;
 			}
 			catch
 			{
