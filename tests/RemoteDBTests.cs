@@ -74,4 +74,22 @@ public class RemoteDBTests : IDisposable
         Directory.Delete(Path.Combine(root, "Default.spr"), true);
         Assert.False(new RemoteDB().Initialize(root, "1", "TV", "Sony", "123"));
     }
+
+    [Fact]
+    public void ASecondInitializeForAnotherDeviceMapsThatDevicesKeys()
+    {
+        Remote("Default.spr", "<Link k='TV' keymap='TV'/><Link k='VCR' keymap='VCR'/>",
+            "<KeyMap id='TV.1'><Map key='5' cmd='POWER'/></KeyMap><KeyMap id='VCR.1'><Map key='5' cmd='EJECT'/></KeyMap>");
+        var db = new RemoteDB();
+        AVRemoteControl remote = null;
+        uint key = 0;
+        string cmd = null;
+
+        Assert.True(db.Initialize(root, "1", "TV", "", ""));
+        Assert.True(db.Initialize(root, "1", "VCR", "", ""));
+        Assert.True(db.SelectRemoteControl("NotPrefered", ref remote));
+        Assert.True(remote.GetCommand(5, ref cmd));
+        Assert.Equal("EJECT", cmd);
+        Assert.False(remote.GetIRKey("POWER", ref key));
+    }
 }

@@ -290,7 +290,11 @@ namespace ObreVel.Core
             if (iChannelDigits == CHANNEL_INPUT_NUM_DIGITS)
                 FinishChannelInput(true);
             else
+            {
+                // Start alone does not restart a running timer's countdown.
+                finishInputTimer.Stop();
                 finishInputTimer.Start();
+            }
 
             return true;
         }

@@ -70,7 +70,7 @@ namespace ObreVel.Favorites
 
             if (File.Exists(fav.ImagePath))
             {
-                using (FileStream inFile = new FileStream(fav.ImagePath, FileMode.Open))
+                using (FileStream inFile = new FileStream(fav.ImagePath, FileMode.Open, FileAccess.Read))
                 {
                     fav.BitmapStream = new MemoryStream();
                     CryptoMemoryStream.CopyStream(inFile, fav.BitmapStream);
@@ -148,7 +148,7 @@ namespace ObreVel.Favorites
 
             Uri resourceUri = PackUriHelper.CreatePartUri(new Uri(documentPath, UriKind.Relative));
 
-            ASCIIEncoding encoding = new ASCIIEncoding();
+            UTF8Encoding encoding = new UTF8Encoding();
 
 
             string fileName = Utils.GetLocationPath() + packagePath + name;

@@ -462,8 +462,10 @@ namespace RCXamlSkinGen
                 }
 
                 // Searches the whole document for the first element whose key attribute equals the
-                // value, e.g. descendant::RemoteDB/Links/Link[@k='TV'].
-                string xpath = String.Format("descendant::{0}[@{1}='{2}']", path, keyAttr, keyValue);
+                // value, e.g. descendant::RemoteDB/Links/Link[@k='TV']. A value holding an apostrophe
+                // is quoted with double quotes instead.
+                string quote = keyValue.IndexOf('\'') < 0 ? "'" : "\"";
+                string xpath = String.Format("descendant::{0}[@{1}={3}{2}{3}]", path, keyAttr, keyValue, quote);
 
                 XmlNode node = doc.SelectSingleNode(xpath);
                 if (node == null)
@@ -546,6 +548,10 @@ namespace RCXamlSkinGen
             public void Reset()
             {
                 Links.Clear(); KeyMaps.Clear(); Strings.Clear(); Shortcuts.Clear();
+
+                CurrentKeyMap.Clear();
+
+                mapIRKeyToCmd.Clear(); mapCmdToIRKey.Clear(); mapCmdToInfo.Clear();
 
                 strKeyMapID = string.Empty;
                 strDeviceType = string.Empty;
