@@ -34,6 +34,9 @@ namespace ObreVel.Controls
             timer.Interval = 100;
             timer.Tick += new EventHandler(timer_Tick);
             timer.Start();
+            // A started timer keeps the slider alive, so it polls only while the slider is shown.
+            Loaded += delegate { timer.Start(); };
+            Unloaded += delegate { timer.Stop(); };
         }
 
         void timer_Tick(object sender, EventArgs e)

@@ -23,14 +23,13 @@ namespace ObreVel.Controls
 		public static DependencyProperty DragElementsProperty = DependencyProperty.Register("DragElements", typeof(string), typeof(DragUserControl), new PropertyMetadata("PART_PageRemoteControl,PART_PagePlaybackControl"));
 
 		/// <summary>
-		/// The property is registered with a string value, so this getter's double cast throws if
-		/// the property is ever read.
+		/// The comma-separated names of the draggable parts.
 		/// </summary>
-		public double DragElements
+		public string DragElements
 		{
 			get
 			{
-				return (double)base.GetValue(DragUserControl.DragElementsProperty);
+				return (string)base.GetValue(DragUserControl.DragElementsProperty);
 			}
 			set
 			{

@@ -27,14 +27,14 @@ namespace ObreVel.Controls
         }
 
         public static DependencyProperty LabelsProperty =
-        DependencyProperty.Register("Labels", typeof(string), typeof(RectangleSlider));
+        DependencyProperty.Register("Labels", typeof(string), typeof(EvtatecTickBar));
 
         // Draws the labels on Evtatec UI skins.  Currently Color brush, position and typeface are hard coded.
         protected override void OnRender(DrawingContext dc)
         {
             base.OnRender(dc);
 
-            if (Ticks != null)
+            if (Ticks != null && Labels != null)
             {
                 string[] splitter = Labels.Split( new char[] { ',' } );
 

@@ -26,12 +26,12 @@ namespace ObreVel.Controls
                 if (Value >= (Maximum - Minimum) / total * i)
                 {
                     Brush b = Application.Current.Resources["PrimaryBrush"] as Brush;
-                    dc.DrawRectangle(b, null, new Rect(i * 2 * size, ActualHeight * (1 - i / total), size, ActualHeight * i / total));;                 
+                    dc.DrawRectangle(b, null, new Rect((i - 1) * 2 * size, ActualHeight * (1 - i / total), size, ActualHeight * i / total));;                 
                 }                 
                 else                 
                 { 
                     Brush b = Application.Current.Resources["ShadowBrush"] as Brush;                     
-                    dc.DrawRectangle(b, null, new Rect(i * 2 * size, ActualHeight * (1 - i / total), size, ActualHeight * i / total));             
+                    dc.DrawRectangle(b, null, new Rect((i - 1) * 2 * size, ActualHeight * (1 - i / total), size, ActualHeight * i / total));             
                 }             
             }
       

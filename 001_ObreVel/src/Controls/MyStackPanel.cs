@@ -9,7 +9,7 @@ namespace ObreVel.Controls
         /// <summary>
         /// Indicates how precisely selection is changed
         /// </summary>
-        public static readonly DependencyProperty SelectionSwitchSizeProperty = DependencyProperty.Register("SelectionSwitchSizeDuration", typeof(int), typeof(SlingListBox), new UIPropertyMetadata(199));
+        public static readonly DependencyProperty SelectionSwitchSizeProperty = DependencyProperty.Register("SelectionSwitchSize", typeof(int), typeof(MyStackPanel), new UIPropertyMetadata(199));
 
 
         public int SelectionSwitchSize

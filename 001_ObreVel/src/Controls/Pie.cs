@@ -81,7 +81,8 @@ namespace ObreVel.Controls
 
         protected override Size MeasureOverride(Size constraint)
         {
-            return new Size(constraint.Width, constraint.Height);
+            // An unbounded side (in a stack panel or scroll viewer) takes no room.
+            return new Size(double.IsInfinity(constraint.Width) ? 0 : constraint.Width, double.IsInfinity(constraint.Height) ? 0 : constraint.Height);
         }
 
     } // Pie

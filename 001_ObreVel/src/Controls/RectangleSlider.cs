@@ -63,7 +63,7 @@ namespace ObreVel.Controls
         public static DependencyProperty expectedValueLabelProperty =
            DependencyProperty.Register("expectedValueLabel", typeof(string), typeof(RectangleSlider));
         public static DependencyProperty TicksLabelsProperty =
-           DependencyProperty.Register("TicksLabels", typeof(string), typeof(RectangleSlider));
+           DependencyProperty.Register("TicksLabels", typeof(string), typeof(RectangleSlider), new PropertyMetadata(OnTicksLabelsChanged));
         public static DependencyProperty MinLabelProperty =
            DependencyProperty.Register("MinLabel", typeof(string), typeof(RectangleSlider));
         public static DependencyProperty MaxLabelProperty =
@@ -115,14 +115,19 @@ namespace ObreVel.Controls
             set
             {
                 SetValue(TicksLabelsProperty, value);
-                
-                string[] splitter = TicksLabels.Split( new char[] { ',' } );
-
-                // The first and last comma-separated entries become the min and max labels. With a
-                // single entry, both labels are that entry.
-                MinLabel = splitter.Length > 0 ? splitter[0] : "";
-                MaxLabel = splitter.Length > 0 ? splitter[splitter.Length - 1] : "";
             }
+        }
+
+        // Runs on every change, also from XAML and bindings, which do not go through the setter.
+        private static void OnTicksLabelsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            RectangleSlider slider = (RectangleSlider)d;
+            string[] splitter = (slider.TicksLabels ?? "").Split( new char[] { ',' } );
+
+            // The first and last comma-separated entries become the min and max labels. With a
+            // single entry, both labels are that entry.
+            slider.MinLabel = splitter.Length > 0 ? splitter[0] : "";
+            slider.MaxLabel = splitter.Length > 0 ? splitter[splitter.Length - 1] : "";
         }
 
         // Well, the label for min and max value.  It is for FFR/FFW even though it is not limited to.
@@ -184,16 +189,16 @@ namespace ObreVel.Controls
                 // Positions outside the control are clamped so the value stays within
                 // Minimum..Maximum. With Minimum 0, Maximum 100 and Width 200, X = 50 gives 25.
                 if (mousePoint.X < 0) mousePoint.X = 0;
-                if (mousePoint.X > Width) mousePoint.X = Width;
-                expectedValue = (Maximum - Minimum) * mousePoint.X / Width + Minimum;
+                if (mousePoint.X > ActualWidth) mousePoint.X = ActualWidth;
+                expectedValue = (Maximum - Minimum) * mousePoint.X / ActualWidth + Minimum;
             }
             else
             {
                 // Y is measured from the top, so the top edge maps to Minimum and the bottom edge
                 // to Maximum.
                 if (mousePoint.Y < 0) mousePoint.Y = 0;
-                if (mousePoint.Y > Height) mousePoint.Y = Height;
-                expectedValue = (Maximum - Minimum) * mousePoint.Y / Height + Minimum;
+                if (mousePoint.Y > ActualHeight) mousePoint.Y = ActualHeight;
+                expectedValue = (Maximum - Minimum) * mousePoint.Y / ActualHeight + Minimum;
             }
 
             if (IsSnapToTickEnabled)
@@ -236,11 +241,11 @@ namespace ObreVel.Controls
             {
                 // Pixel length of the hovered fill. A value of 25 with Minimum 0, Maximum 100 and
                 // Width 200 gives 50.
-                expectedLengthValue = ((expectedValue - Minimum) / (Maximum - Minimum) * Width);
+                expectedLengthValue = ((expectedValue - Minimum) / (Maximum - Minimum) * ActualWidth);
             }
             else
             {
-                expectedLengthValue = ((expectedValue - Minimum) / (Maximum - Minimum) * Height);
+                expectedLengthValue = ((expectedValue - Minimum) / (Maximum - Minimum) * ActualHeight);
             }
             base.OnMouseMove(e);
         }
@@ -292,11 +297,11 @@ namespace ObreVel.Controls
             ValueLabel = ValueToLabel(Value);
             if (Orientation == Orientation.Horizontal)
             {
-                lengthValue = (Value - Minimum) / (Maximum - Minimum) * Width;
+                lengthValue = (Value - Minimum) / (Maximum - Minimum) * (double.IsNaN(Width) ? ActualWidth : Width);
             }
             else
             {
-                lengthValue = (Value - Minimum) / (Maximum - Minimum) * Height;
+                lengthValue = (Value - Minimum) / (Maximum - Minimum) * (double.IsNaN(Height) ? ActualHeight : Height);
             }
         }
 
@@ -308,11 +313,11 @@ namespace ObreVel.Controls
             ValueLabel = ValueToLabel(newValue);
             if (Orientation == Orientation.Horizontal)
             {
-                lengthValue = (newValue - Minimum) / (Maximum - Minimum) * Width;
+                lengthValue = (newValue - Minimum) / (Maximum - Minimum) * (double.IsNaN(Width) ? ActualWidth : Width);
             }
             else
             {
-                lengthValue = (newValue - Minimum) / (Maximum - Minimum) * Height;
+                lengthValue = (newValue - Minimum) / (Maximum - Minimum) * (double.IsNaN(Height) ? ActualHeight : Height);
             }
         }
 

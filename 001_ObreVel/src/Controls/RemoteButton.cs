@@ -266,10 +266,12 @@ namespace ObreVel.Controls
 				SetValue(ImageSourceProperty, value);
 				// Width is one sprite cell. For example, a 400x60 image with MaxState 1 and
 				// MaxSubState 2 gives 4 columns, so the button is 100x30. Set MaxState and
-				// MaxSubState before ImageSource, or the size will be wrong.
+				// MaxSubState before ImageSource, or the size will be wrong. The vertical variant
+				// has the states down the image and the sub-states across it.
 				int numStates = MaxState * 3 + 1;
-				this.Width = ImageSource.Width / ((double)(numStates));
-				this.Height = ImageSource.Height / ((double)(MaxSubState));
+				bool vertical = this is RemoteButtonVerticalSource;
+				this.Width = ImageSource.Width / ((double)(vertical ? MaxSubState : numStates));
+				this.Height = ImageSource.Height / ((double)(vertical ? numStates : MaxSubState));
 				this.InvalidateVisual();
 			}
 		}

@@ -106,7 +106,7 @@ namespace ObreVel.Controls
                         MemoryStream skinStylesMemoryStream = new MemoryStream();
                         Utilities.CryptoMemoryStream.CopyStream(skinStylesPart.GetStream(), skinStylesMemoryStream);
                         // XamlReader.Load reads from the stream's current position, which
-                        // CopyStream leaves in place.
+                        // CopyStream sets back to the start.
                         ResourceDictionary resourceDictionarySkin = (ResourceDictionary)XamlReader.Load(skinStylesMemoryStream);
 
                         this.Resources.MergedDictionaries.Add(resourceDictionarySkin);
@@ -130,10 +130,8 @@ namespace ObreVel.Controls
 
             if (File.Exists(rcxFilePath) == true)
             {
-                // Streams are closed by hand, so an exception while decrypting or parsing leaves
-                // the file open.
-                FileStream fileStream = new FileStream(rcxFilePath, FileMode.Open);
-                MemoryStream memoryStream = new MemoryStream();
+                using FileStream fileStream = new FileStream(rcxFilePath, FileMode.Open, FileAccess.Read);
+                using MemoryStream memoryStream = new MemoryStream();
                 Utilities.CryptoMemoryStream.DecryptStream(fileStream, memoryStream, "<skin-password>");
                 
                 // Package.Open needs the decrypted stream positioned where the package data
@@ -192,7 +190,8 @@ namespace ObreVel.Controls
             {
                 Button b = (fe as Button);
                 Button buttonElement = this.GetTemplateChild(b.Name) as Button;
-                buttonElement.Click += new RoutedEventHandler(ButtonClick);
+                if (buttonElement != null)
+                    buttonElement.Click += new RoutedEventHandler(ButtonClick);
             }
             else if (fe is RemoteButton)
             {

@@ -41,8 +41,8 @@ namespace ObreVel.Converters
             BitmapImage bi = new BitmapImage();
             if (File.Exists(pkgPath))
             {
-                FileStream encryptedFileStream = new FileStream(pkgPath, FileMode.Open, FileAccess.Read);
-                MemoryStream decrytedTempStream = new MemoryStream();
+                using FileStream encryptedFileStream = new FileStream(pkgPath, FileMode.Open, FileAccess.Read);
+                using MemoryStream decrytedTempStream = new MemoryStream();
 
                 CryptoMemoryStream.DecryptStream(encryptedFileStream, decrytedTempStream, "ENCRYPTION_KEY_PLACEHOLDER");
                 // Decryption must finish before Package.Open, which reads the package from the
