@@ -10,7 +10,7 @@ namespace ObreVel.Managers
     {
         public void SetSkin(string GlobalSkinDir, ResourceDictionary resourceDictionary)
         {
-            string currentDir = "";
+            string currentDir = GlobalSkinDir;
             try
             {
                 resourceDictionary.MergedDictionaries.Clear();
@@ -27,6 +27,7 @@ namespace ObreVel.Managers
                     {
                         if (File.Exists(GlobalSkinDir + sResources[i]))
                         {
+                            currentDir = GlobalSkinDir + sResources[i];
                             ResourceDictionary rd = new ResourceDictionary();
                             rd.Source = new Uri(GlobalSkinDir + sResources[i]);
                             resourceDictionary.MergedDictionaries.Add(rd);
@@ -35,15 +36,16 @@ namespace ObreVel.Managers
 
 
                 }
-                else //just load everything
+                else //just load every XAML file
                 {
-                    string[] res = System.IO.Directory.GetFiles(GlobalSkinDir, "*");
+                    string[] res = System.IO.Directory.GetFiles(GlobalSkinDir, "*.xaml");
                     //make a list which needs to be first.
                     for (int i = 0; i < res.Length; ++i)
                     {
                         if (res[i].Contains("DefaultProperty.xaml"))
                         {
 
+                            currentDir = res[i];
                             ResourceDictionary rd = new ResourceDictionary();
                             rd.Source = new Uri(res[i]);
                             resourceDictionary.MergedDictionaries.Add(rd);
@@ -57,6 +59,7 @@ namespace ObreVel.Managers
                         if (  !res[i].Contains("DefaultProperty.xaml"))
                         {
 
+                            currentDir = res[i];
                             ResourceDictionary rd = new ResourceDictionary();
                             rd.Source = new Uri(res[i]);
                             resourceDictionary.MergedDictionaries.Add(rd);

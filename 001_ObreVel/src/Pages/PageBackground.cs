@@ -69,6 +69,8 @@ namespace ObreVel.Pages
             Grid destinationGrid = this.GetTemplateChild(destinationBackLayer) as System.Windows.Controls.Grid;
             if (destinationGrid != null)
             {
+                // Captured once: a later Loaded finds the source collapsed, with no size to shoot.
+                sourceGrid.Loaded -= new RoutedEventHandler(sourceGrid_Loaded);
                 ShootBackgroundGrid(sourceGrid, destinationGrid);
             }
         }

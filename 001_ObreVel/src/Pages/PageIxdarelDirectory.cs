@@ -227,13 +227,20 @@ namespace ObreVel.Pages
                 IxdarelListBox.SelectionChanged +=
                     new SelectionChangedEventHandler(IxdarelListBox_SelectionChanged);
 
-            // This looks up PART_buttonBack by name. If the template has no part with that name,
-            // no back handler is attached.
+            // Back and Close (the part of the default template) both go back to the current box.
+            // A template with neither part gets no back handler.
             Button ButtonBack =
                 GetTemplateChild("PART_buttonBack") as Button;
             if (ButtonBack != null)
             {
                 ButtonBack.Click +=
+                     new RoutedEventHandler(buttonBack_Click);
+            }
+            Button ButtonClose =
+                GetTemplateChild("PART_buttonClose") as Button;
+            if (ButtonClose != null)
+            {
+                ButtonClose.Click +=
                      new RoutedEventHandler(buttonBack_Click);
             }
         }

@@ -153,8 +153,9 @@ namespace ObreVel.Pages
         }
 
         /// <summary>
-        /// Adds a PART_VideoImage to a custom template that lacks one; the element is then looked
-        /// up again, so _videoImage stays null if it could not be added.
+        /// Adds a video image to a custom template that lacks PART_VideoImage. The applied template
+        /// is sealed and already built, so the image goes into the built root panel and is kept
+        /// as it is; _videoImage stays null if the root is not a panel.
         /// </summary>
         public override void OnApplyTemplate()
         {
@@ -162,10 +163,12 @@ namespace ObreVel.Pages
             //добавляем PART_VideoImage при необходимости
             if (GetTemplateChild("PART_VideoImage") == null)
             {
-                FrameworkElementFactory fefImage = new FrameworkElementFactory(typeof(Image), "PART_VideoImage");
-                if (Template.VisualTree != null)
+                Panel root = (VisualChildrenCount > 0) ? GetVisualChild(0) as Panel : null;
+                if (root != null)
                 {
-                    Template.VisualTree.AppendChild(fefImage);
+                    _videoImage = new Image();
+                    root.Children.Add(_videoImage);
+                    return;
                 }
             }
             _videoImage = GetTemplateChild("PART_VideoImage") as Image;
@@ -230,15 +233,20 @@ namespace ObreVel.Pages
                 grid.Arrange(new Rect(0, 0, _screenShot.Width, _screenShot.Height));
                 rtb.Render(grid);
 
-                // FileMode.Create overwrites an existing file; if encoding throws, the stream is
-                // left open.
+                // FileMode.Create overwrites an existing file; the stream is closed even if encoding
+                // throws.
                 System.IO.FileStream stream = new System.IO.FileStream(fileName, System.IO.FileMode.Create);
-
-                PngBitmapEncoder enc = new PngBitmapEncoder();
-                enc.Interlace = PngInterlaceOption.Off;
-                enc.Frames.Add(BitmapFrame.Create(rtb));
-                enc.Save(stream);
-                stream.Close();
+                try
+                {
+                    PngBitmapEncoder enc = new PngBitmapEncoder();
+                    enc.Interlace = PngInterlaceOption.Off;
+                    enc.Frames.Add(BitmapFrame.Create(rtb));
+                    enc.Save(stream);
+                }
+                finally
+                {
+                    stream.Close();
+                }
             }
         }
 

@@ -176,8 +176,8 @@ namespace ObreVel.Pages
         }
 
         /// <summary>
-        /// The new value travels in args.Source as a boxed int, not as the sending element.
-        /// Handlers must unbox it from there.
+        /// The new value travels in args.OriginalSource as a boxed int; raising the event resets
+        /// args.Source to this control. Handlers must unbox it from OriginalSource.
         /// </summary>
         protected virtual void OnSoundVolumeChanged(int state)
         {
@@ -205,7 +205,7 @@ namespace ObreVel.Pages
         }
 
         /// <summary>
-        /// args.Source carries the new checked state as a boxed bool.
+        /// args.OriginalSource carries the new checked state as a boxed bool.
         /// </summary>
         protected virtual void OnRemoteControlVisibleChanged(bool isVisible)
         {
@@ -233,7 +233,7 @@ namespace ObreVel.Pages
         }
 
         /// <summary>
-        /// args.Source carries true for play and false for stop.
+        /// args.OriginalSource carries true for play and false for stop.
         /// </summary>
         protected virtual void OnVideoPlayChanged(bool isPlay)
         {
@@ -261,7 +261,7 @@ namespace ObreVel.Pages
         }
 
         /// <summary>
-        /// args.Source carries true when muted.
+        /// args.OriginalSource carries true when muted.
         /// </summary>
         protected virtual void OnSoundMuteChanged(bool isMute)
         {
@@ -360,7 +360,7 @@ namespace ObreVel.Pages
         }
 
         /// <summary>
-        /// args.Source carries the command number as a boxed int.
+        /// args.OriginalSource carries the command number as a boxed int.
         /// </summary>
         protected virtual void OnCommand(int command)
         {
@@ -397,9 +397,9 @@ namespace ObreVel.Pages
             if (buttonSoundDown != null) { buttonSoundDown.Click += new RoutedEventHandler(buttonSoundDown_Click); }
 
             Slider sliderSound = GetTemplateChild("PART_sliderSound") as Slider;
-            // The dependency property is seeded from the slider's starting value, and that write
-            // copies the value straight back into the slider.
-            if (sliderSound != null) { sliderSound.ValueChanged += new RoutedPropertyChangedEventHandler<double>(sliderSound_ValueChanged); SoundVolume = sliderSound.Value ; } 
+            // A volume set, styled or bound on the page goes into the slider; only an unset one is
+            // seeded from the slider's starting value.
+            if (sliderSound != null) { sliderSound.ValueChanged += new RoutedPropertyChangedEventHandler<double>(sliderSound_ValueChanged); if (DependencyPropertyHelper.GetValueSource(this, SoundVolumeProperty).BaseValueSource == BaseValueSource.Default) { SoundVolume = sliderSound.Value ; } else { sliderSound.Value = SoundVolume; } } 
 
             CheckBox checkBoxMute = GetTemplateChild("PART_checkBoxMute") as CheckBox;
             if (checkBoxMute != null) { checkBoxMute.Checked += new RoutedEventHandler(checkBoxMute_Checked); checkBoxMute.Unchecked += new RoutedEventHandler(checkBoxMute_Unchecked); }
@@ -494,6 +494,8 @@ namespace ObreVel.Pages
 
         private void sliderSound_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            // SoundVolume follows the slider without losing a binding set on it.
+            SetCurrentValue(SoundVolumeProperty, e.NewValue);
             // Fractional slider values are truncated toward zero, e.g. 42.9 is reported as 42.
             OnSoundVolumeChanged((int)e.NewValue);
         }

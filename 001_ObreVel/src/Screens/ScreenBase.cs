@@ -149,8 +149,9 @@ namespace ObreVel.Screens
                 }
                 else
                 {
-                    // Without any storyboard the switch is applied at once, with no timer.
-                    this._currentElementName = this._newElementName;
+                    // Without any storyboard the switch is applied at once, with no timer. A timer
+                    // still pending from an earlier switch then shows this element too.
+                    this._newElementName = ElementName;
                     this.SetVisibleElement(ElementName);
                 }
             }

@@ -980,17 +980,17 @@ namespace ObreVel.Screens
         }
 
         /// <summary>
-        /// May run off the UI thread. The remote refresh is queued to the dispatcher, but
-        /// InitInputsMenu runs on the calling thread.
+        /// May run off the UI thread, so the menu and the remote are both refreshed through the
+        /// dispatcher.
         /// </summary>
         private void Inputs_CurrentInputSwitched(object sender, CurrentInputSwitchedEventArgs eventArgs)
         {
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
                 new UpdateRemoteControlDelegate(delegate
                 {
+                    InitInputsMenu();
                     UpdateRemoteControl();
                 }));
-            InitInputsMenu();
         }
 
         /// <summary>

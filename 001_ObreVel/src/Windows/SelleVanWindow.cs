@@ -169,6 +169,8 @@ namespace ObreVel.Windows
 
         protected override void OnStateChanged(EventArgs e)
         {
+            base.OnStateChanged(e);
+
             if (this.WindowState == WindowState.Maximized)
             {
                 PageSystemPanel pageSysPanel = this.GetTemplateChild("PART_pageSystemPanel") as PageSystemPanel;
