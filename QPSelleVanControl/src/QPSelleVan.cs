@@ -607,7 +607,7 @@ namespace QPSelleVanControl
 			sPanel = _player.GetChild("PART_pageSystemPanel") as ObreVel.Pages.PageSystemPanel;
 			if (sPanel != null)
 			{
-				sPanel.Visibility = ((screenControlsToShow & 0x0001) > 0) ? Visibility.Visible : Visibility.Collapsed;
+				sPanel.Visibility = ((screenControlsToShow & (int)ScreenControl.ScreenControlGroupSystemMenuButtons) > 0) ? Visibility.Visible : Visibility.Collapsed;
 			}
 
 			ObreVel.Screens.ScreenVideo svideo = _player.GetChild("PART_ScreenVideo") as ObreVel.Screens.ScreenVideo;
@@ -619,31 +619,31 @@ namespace QPSelleVanControl
 					ObreVel.Pages.PageFavoriteDirectory favoriteDirectory = playback.GetChild("PART_PageFavoriteDirectory") as ObreVel.Pages.PageFavoriteDirectory;
 					if (favoriteDirectory != null)
 					{
-						favoriteDirectory.Visibility = ((screenControlsToShow & 0x0004) > 0) ? Visibility.Visible : Visibility.Collapsed;
+						favoriteDirectory.Visibility = ((screenControlsToShow & (int)ScreenControl.ScreenControlFavorites) > 0) ? Visibility.Visible : Visibility.Collapsed;
 					}
 
 					Grid gridPlaybackControl = playback.GetChild("PART_panelPlayback") as Grid;
 					if (gridPlaybackControl != null)
 					{
-						gridPlaybackControl.Visibility = ((screenControlsToShow & 0x0002) > 0) ? Visibility.Visible : Visibility.Collapsed;
+						gridPlaybackControl.Visibility = ((screenControlsToShow & (int)ScreenControl.ScreenControlGroupQuickPlayButtons) > 0) ? Visibility.Visible : Visibility.Collapsed;
 					}
 
 					Button btnStats = playback.GetChild("PART_buttonEncodingOptions") as Button;
 					if(btnStats != null)
 					{
-						btnStats.Visibility = ((screenControlsToShow & 0x0020) > 0) ? Visibility.Visible : Visibility.Collapsed;
+						btnStats.Visibility = ((screenControlsToShow & (int)ScreenControl.ScreenControlEncodingOptionsButton) > 0) ? Visibility.Visible : Visibility.Collapsed;
 					}
 
 					CheckBox checkBox = playback.GetChild("PART_checkBoxRemoteControl") as CheckBox;
 					if (checkBox != null)
 					{
-						checkBox.Visibility = ((screenControlsToShow & 0x0010) > 0) ? Visibility.Visible : Visibility.Collapsed;
+						checkBox.Visibility = ((screenControlsToShow & (int)ScreenControl.ScreenControlRemoteButton) > 0) ? Visibility.Visible : Visibility.Collapsed;
 					}
 
 					CheckBox checkBoxInformation = playback.GetChild("PART_checkboxInformation") as CheckBox;
 					if (checkBoxInformation != null)
 					{
-						checkBoxInformation.IsChecked = ((screenControlsToShow & 0x0008) > 0) ? true : false;
+						checkBoxInformation.IsChecked = ((screenControlsToShow & (int)ScreenControl.ScreenControlInformationMenu) > 0) ? true : false;
 					}
 				}
 			}
