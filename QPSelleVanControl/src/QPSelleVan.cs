@@ -852,7 +852,7 @@ namespace QPSelleVanControl
 				// Only this one error code is reported as PasswordIncorrect. Every other failed
 				// open is reported as IxdarelConnectionError, so a host sees exactly one of the
 				// two events per failure.
-				if ((eventArgs.Result as SlingSDK.Requests.SBILRequestError).ErrorCode == -1842020350)
+				if ((eventArgs.Result as SlingSDK.Requests.SBILRequestError).ErrorCode == (int)SBILBridge.Defs.SBILErrorCode.SbFwAuthFail)
 				{
 					RaisePasswordIncorrect();
 				}
@@ -918,7 +918,7 @@ namespace QPSelleVanControl
 					case -1842020351:
 						break;
 
-					case -1842020333:
+					case (int)SBILBridge.Defs.SBILErrorCode.SbFwStrmNotAvailable:
 						StopStream();
 						RaiseStreamBusy();
 						break;
