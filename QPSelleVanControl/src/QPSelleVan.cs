@@ -285,7 +285,7 @@ namespace QPSelleVanControl
 					itm = item as System.Windows.Controls.MenuItem;
 					if (itm.Name == "PATH_MenuItemAbout")
 						itm.Click += new System.Windows.RoutedEventHandler(this.menuItemAbout_Click);
-					SetMenuItemsClick((item as System.Windows.Controls.MenuItem).Items);
+					SetMenuItemsClick(itm.Items);
 				}
 				if ( item is System.Windows.Controls.RadioButton )
 				{
@@ -304,7 +304,7 @@ namespace QPSelleVanControl
 			{
 				if( item.Name == NameMenuItem )
 				{
-					return item as System.Windows.FrameworkElement;
+					return item;
 				}
 				if( item is System.Windows.Controls.MenuItem )
 				{
@@ -1138,7 +1138,7 @@ namespace QPSelleVanControl
 					ObreVel.Pages.PagePlaybackControl playback = svideo.GetChild("PART_PagePlaybackControl") as ObreVel.Pages.PagePlaybackControl;
 					if (playback != null)
 					{
-						playback.SoundVolume = (double)value;
+						playback.SoundVolume = value;
 					}
 				}
 			}
