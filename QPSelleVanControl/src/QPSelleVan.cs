@@ -380,7 +380,6 @@ namespace QPSelleVanControl
 			_app.Resources["FavoritesDirectory"] = new ObreVel.Favorites.FavoritesBar();
 
 			string base_path = ObreVel.Utilities.Utils.GetLocationSDKPath();
-			ObreVel.Favorites.FavoritesBar favoritesBar = (ObreVel.Favorites.FavoritesBar)_app.Resources["FavoritesDirectory"];
 			_optionsManager = new ObreVel.Managers.OptionsManager(base_path + "\\GlobalOptions.xml");
 			ObreVel.Pages.PagePlayVideo.PlayersManager.SetOptionsManager(_optionsManager);
 			// The Load, Save and CreateDefault handlers must be attached before LoadFromFile runs
@@ -955,8 +954,7 @@ namespace QPSelleVanControl
 			storage.SetNameField(_SectionName, "SoundChannelLeft",	SoundChannelLeft.ToString());
 			storage.SetNameField(_SectionName, "SoundChannelRight", SoundChannelRight.ToString());
 			
-			SlingSDK.Core.PlayerAspectRatio ar = VideoAspectRatio;
-			switch(ar)
+			switch(VideoAspectRatio)
 			{
 				case SlingSDK.Core.PlayerAspectRatio.Ratio16x9:
 					storage.SetNameField(_SectionName, "VideoAspectRatio",	"Ratio16x9");
@@ -976,8 +974,7 @@ namespace QPSelleVanControl
 			SoundChannelRight		= Convert.ToBoolean(storage.GetNameField(_SectionName, "SoundChannelRight", "true"));
 
 			// Any stored value other than "Ratio16x9", including a missing one, loads as 4:3.
-			string srt = storage.GetNameField(_SectionName, "VideoAspectRatio",	"true");
-			switch(srt)
+			switch(storage.GetNameField(_SectionName, "VideoAspectRatio",	"true"))
 			{
 				case "Ratio16x9":
 					VideoAspectRatio		= SlingSDK.Core.PlayerAspectRatio.Ratio16x9;
