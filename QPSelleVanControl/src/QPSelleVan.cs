@@ -424,10 +424,10 @@ namespace QPSelleVanControl
 					{
 						bSling.Click += new RoutedEventHandler(bSling_Click);
 					}
-					Button bSS = playback.GetChild("PART_buttonSnapshot") as Button;
-					if (bSS != null)
+					Button bScreenShot = playback.GetChild("PART_buttonSnapshot") as Button;
+					if (bScreenShot != null)
 					{
-						bSS.Click += new RoutedEventHandler(bScreenShot_Click);
+						bScreenShot.Click += new RoutedEventHandler(bScreenShot_Click);
 					}
 					Button bHelp = playback.GetChild("PART_buttonHelp") as Button;
 					if (bHelp != null)
@@ -627,10 +627,10 @@ namespace QPSelleVanControl
 						gridPlaybackControl.Visibility = ((screenControlsToShow & (int)ScreenControl.ScreenControlGroupQuickPlayButtons) > 0) ? Visibility.Visible : Visibility.Collapsed;
 					}
 
-					Button btnStats = playback.GetChild("PART_buttonEncodingOptions") as Button;
-					if(btnStats != null)
+					Button btnEncodingOptions = playback.GetChild("PART_buttonEncodingOptions") as Button;
+					if(btnEncodingOptions != null)
 					{
-						btnStats.Visibility = ((screenControlsToShow & (int)ScreenControl.ScreenControlEncodingOptionsButton) > 0) ? Visibility.Visible : Visibility.Collapsed;
+						btnEncodingOptions.Visibility = ((screenControlsToShow & (int)ScreenControl.ScreenControlEncodingOptionsButton) > 0) ? Visibility.Visible : Visibility.Collapsed;
 					}
 
 					CheckBox checkBox = playback.GetChild("PART_checkBoxRemoteControl") as CheckBox;
