@@ -62,7 +62,7 @@ namespace QPSelleVanControl
     }
 
     /// <summary>
-    /// Defines properties, methods, and events implemented by the SelleVanQP class.
+    /// Defines properties, methods, and events implemented by the QPSelleVan class.
     /// </summary>
     [Guid("C0BA8F19-CC95-4503-B0D0-EB8786CB0448")]
     [InterfaceType(ComInterfaceType.InterfaceIsDual)]
