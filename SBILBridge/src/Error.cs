@@ -54,10 +54,7 @@ namespace SBILBridge
         {
             get
             {
-                ISMError* result;
-
-                result = (ISMError*)(GetIUnknown());
-                return result;
+                return (ISMError*)(GetIUnknown());
             }
         }
         #endregion

@@ -15,8 +15,7 @@ namespace SBILBridge
          if (null == objectPtr)
             objectPtr = CreateNonPropSetBasedObject(interfacePtr);
 
-         Interface objectPtr2 = objectPtr;
-         return objectPtr2;
+         return objectPtr;
       }
 
       unsafe private static Interface CreateNonPropSetBasedObject(IUnknown *interfacePtr) 

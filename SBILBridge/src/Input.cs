@@ -57,8 +57,7 @@ namespace SBILBridge {
 
         [SpecialName]
         protected virtual void raise_AsyncEvent(SBILEventArgs value0) {
-            AsyncEventHandler asyncEvent = null;
-            asyncEvent = this.m_asyncEvent;
+            AsyncEventHandler asyncEvent = this.m_asyncEvent;
             if (asyncEvent != null)
             {
                 asyncEvent(value0);
@@ -76,8 +75,7 @@ namespace SBILBridge {
         /// translator raises them; with no subscribers the event is dropped.
         /// </summary>
         private void OnSBILEvent(SBILEventArgs eventArgsPtr) {
-            AsyncEventHandler asyncEvent = null;
-            asyncEvent = this.m_asyncEvent;
+            AsyncEventHandler asyncEvent = this.m_asyncEvent;
             if (asyncEvent != null)
             {
                 asyncEvent(eventArgsPtr);

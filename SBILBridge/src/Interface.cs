@@ -75,11 +75,7 @@ namespace SBILBridge
 
         internal IUnknown* GetIUnknown()
         {
-            IUnknown* result;
-
-            result = m_interfacePtr;
-
-            return result;
+            return m_interfacePtr;
         }
         #endregion
 

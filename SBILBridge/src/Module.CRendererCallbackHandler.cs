@@ -13,12 +13,8 @@ internal unsafe partial class Module
         _GUID* iidRef,
         void** ptrToInterfacePtr)
     {
-        int localResult;
-
         *ptrToInterfacePtr = (void*)0;
-        localResult = unchecked((int)0x80004002L);
-
-        return localResult;
+        return unchecked((int)0x80004002L);
     }
 
     internal static void CRendererCallbackHandler_AudioSampleCallback(

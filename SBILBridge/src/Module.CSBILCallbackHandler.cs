@@ -12,8 +12,6 @@ internal unsafe partial class Module
         CSBILCallbackHandler* this_,
         ISMNotify.SParams* notifyParamsRef)
     {
-        int localResult;
-
         // Notifications without data raise no managed event.
         if (null != notifyParamsRef->sbilDataPtr)
         {
@@ -25,8 +23,7 @@ internal unsafe partial class Module
                 eventArgsPtr);
         }
 
-        localResult = 0;
-        return localResult;
+        return 0;
     }
     #endregion
 }

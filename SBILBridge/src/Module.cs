@@ -124,7 +124,6 @@ internal unsafe partial class Module
         void* callbackHandlerPtr)
     {
         var callbackHandlePtr = (CCallbackHandlerBase*)callbackHandlerPtr;
-        int localResult;
 
         var eventArgs = ((GCHandle)(*(System.IntPtr*)&(callbackHandlePtr->eventArgsPtr))).Target;
 
@@ -133,8 +132,7 @@ internal unsafe partial class Module
 
         thisDelegate.Translate(eventArgs);
 
-        localResult = 0;
-        return localResult;
+        return 0;
     }
     #endregion
 
@@ -214,22 +212,15 @@ internal unsafe partial class Module
     internal static void* operator_new_(
         uint size)
     {
-        void* result;
-
-        result = HeapAlloc(
+        return HeapAlloc(
             GetProcessHeap(),
             0u,
             size);
-
-        return result;
     }
 
     internal static int _purecall()
     {
-        int localResult;
-
-        localResult = 0;
-        return localResult;
+        return 0;
     }
 
     /// <summary>
@@ -329,7 +320,6 @@ internal unsafe partial class Module
         uint size)
     {
         uint cnt;
-        void* result;
         sbyte* d;
         sbyte* s;
 
@@ -340,9 +330,7 @@ internal unsafe partial class Module
         for (; cnt < size; cnt = cnt + 1)
             *(sbyte*)(d + cnt) = (sbyte)(*(sbyte*)(s + cnt));
 
-        result = dst;
-
-        return result;
+        return dst;
     }
 
     internal static void CSMValue_Destructor(
@@ -396,23 +384,15 @@ internal unsafe partial class Module
     internal static uint NotifySink_AddRef(
         CNotifySink* this_)
     {
-        uint localResult;
-
         *(Int32*)((byte*)this_ + 28) = *(Int32*)((byte*)this_ + 28) + 1;
-        localResult = (uint)(*(Int32*)((byte*)this_ + 28));
-
-        return localResult;
+        return (uint)(*(Int32*)((byte*)this_ + 28));
     }
 
     internal static uint RendererSink_AddRef(
         CRendererSink* this_)
     {
-        uint localResult;
-
         *(Int32*)((byte*)this_ + 28) = *(Int32*)((byte*)this_ + 28) + 1;
-        localResult = (uint)(*(Int32*)((byte*)this_ + 28));
-
-        return localResult;
+        return (uint)(*(Int32*)((byte*)this_ + 28));
     }
     #endregion
 }

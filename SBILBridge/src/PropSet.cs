@@ -56,10 +56,7 @@ namespace SBILBridge
         {
             get
             {
-                ISMPropSet* result;
-
-                result = (ISMPropSet*)(GetIUnknown());
-                return result;
+                return (ISMPropSet*)(GetIUnknown());
             }
         }
         #endregion

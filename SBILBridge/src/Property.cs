@@ -68,9 +68,7 @@ namespace SBILBridge
         {
             get
             {
-                SBILProperty localResult;
-                localResult = m_sbilPropId;
-                return localResult;
+                return m_sbilPropId;
             }
         }
 
@@ -112,10 +110,7 @@ namespace SBILBridge
         {
             get
             {
-                string processResult;
-                processResult = Misc.GetPropertyTextId(SbilID);
-
-                return processResult;
+                return Misc.GetPropertyTextId(SbilID);
             }
         }
 

@@ -30,11 +30,9 @@ namespace SBILBridge {
         /// error alone.
         /// </summary>
         public Error ReleaseErrorObject() {
-            Error retVal = null;
-            retVal = this.m_errorPtr;
+            Error retVal = this.m_errorPtr;
             this.m_errorPtr = null;
-            Error error2 = retVal;
-            return error2;
+            return retVal;
         }
 
         public uint EventId {

@@ -55,10 +55,7 @@ namespace SBILBridge
         {
             get
             {
-                ISMRequest* result;
-
-                result = (ISMRequest*)(GetIUnknown());
-                return result;
+                return (ISMRequest*)(GetIUnknown());
             }
         }
         #endregion

@@ -55,10 +55,7 @@ namespace SBILBridge
         {
             get
             {
-                ISMStatus* result;
-
-                result = (ISMStatus*)(GetIUnknown());
-                return result;
+                return (ISMStatus*)(GetIUnknown());
             }
         }
         #endregion

@@ -7,18 +7,15 @@ namespace SBILBridge {
         public static int Pack(byte major, byte minor, short build) {
             // Masking build with 0xffff stops a negative build from sign-extending into the major
             // and minor bytes.
-            int result = ((major & 0xff) << 0x18) | ((minor & 0xff) << 0x10) | (build & 0xffff);
-            return result;
+            return ((major & 0xff) << 0x18) | ((minor & 0xff) << 0x10) | (build & 0xffff);
         }
 
         public static byte UnpackMajor(int version) {
-            byte result = (byte) ((version >> 0x18) & 0xff);
-            return result;
+            return (byte) ((version >> 0x18) & 0xff);
         }
 
         public static byte UnpackMinor(int version) {
-            byte result = (byte) ((version >> 0x10) & 0xff);
-            return result;
+            return (byte) ((version >> 0x10) & 0xff);
         }
 
         /// <summary>
@@ -26,8 +23,7 @@ namespace SBILBridge {
         /// bits.
         /// </summary>
         public static short UnpackBuild(int version) {
-            short result = (short) (version & 0xffff);
-            return result;
+            return (short) (version & 0xffff);
         }
     }
 }

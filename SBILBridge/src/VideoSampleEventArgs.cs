@@ -24,11 +24,9 @@ namespace SBILBridge {
         /// returned frame.
         /// </summary>
         internal VideoSampleData ReleaseFrameObject() {
-            VideoSampleData retVal = null;
-            retVal = this.m_framePtr;
+            VideoSampleData retVal = this.m_framePtr;
             this.m_framePtr = null;
-            VideoSampleData data2 = retVal;
-            return data2;
+            return retVal;
         }
 
         /// <summary>
