@@ -194,7 +194,7 @@ namespace SBILBridge
     {
         internal unsafe SBILEventTranslator()
         {
-            m_callbackHandlerPtr = (CSBILCallbackHandler*)Module.CallbackHandlerCreate(Module.SBILCallbackHandlerVtbl, this);
+            m_callbackHandlerPtr = Module.CallbackHandlerCreate(Module.SBILCallbackHandlerVtbl, this);
         }
 
         private unsafe void ReleaseCallbackHandler()

@@ -36,7 +36,7 @@ namespace SBILBridge
         private void DisposeIfNeeded()
         {
             if (!m_isDisposed)
-                ((IDisposable)this).Dispose();
+                this.Dispose();
         }
 
         /// <summary>

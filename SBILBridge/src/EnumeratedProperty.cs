@@ -46,7 +46,7 @@ namespace SBILBridge
          get {
             // The index goes to the native call unchecked, so the caller must keep it within
             // EnumCount.
-            return (int)Module.PropEnumGetEnumValueVB(m_sbilValueInfoPtr, index);
+            return Module.PropEnumGetEnumValueVB(m_sbilValueInfoPtr, index);
          }
       }
       #endregion

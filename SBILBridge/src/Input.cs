@@ -162,7 +162,7 @@ namespace SBILBridge {
             /// collection reads as empty.
             /// </summary>
             private unsafe void FreeKeys() {
-                Module.operator_delete((void*) this.m_keysPtr);
+                Module.operator_delete(this.m_keysPtr);
                 this.m_keysPtr = null;
                 this.m_keyCount = 0;
             }
@@ -173,12 +173,12 @@ namespace SBILBridge {
             /// </summary>
             public unsafe void Add(Input.KeyInfo key) {
                 ISBInput.SKeyInfo* keysPtr;
-                uint len = ((uint) this.m_keyCount) + 1;
+                uint len = this.m_keyCount + 1;
                 keysPtr = (ISBInput.SKeyInfo*) Module.operator_new(len * 8);
                 if (this.m_keysPtr != null)
                 {
-                    Module.memcpy((void*) keysPtr, (void*) this.m_keysPtr, this.m_keyCount * 8);
-                    Module.operator_delete((void*) this.m_keysPtr);
+                    Module.memcpy(keysPtr, this.m_keysPtr, this.m_keyCount * 8);
+                    Module.operator_delete(this.m_keysPtr);
                 }
                 // Entry layout: the key byte at offset 0, the delay as a 32-bit int at offset 4.
                 byte* entryPtr = ((byte*) keysPtr) + (this.m_keyCount * 8);
@@ -236,21 +236,20 @@ namespace SBILBridge {
             /// native memory is freed.
             /// </summary>
             internal unsafe ChannelInfo(ISBInput.SChannelInfo* channelInfoRef) {
-                this.m_size = (int) (((uint) channelInfoRef->dwSize) & -1);
-                this.m_flags = (int) (((uint) channelInfoRef->dwFlags) & -1);
-                this.m_number = (int) (((uint) channelInfoRef->lNumber) & -1);
+                this.m_size = (int) channelInfoRef->dwSize;
+                this.m_flags = (int) channelInfoRef->dwFlags;
+                this.m_number = channelInfoRef->lNumber;
                 this.m_frequency = channelInfoRef->fFrequency;
-                this.m_programNumber = (int) (((uint) channelInfoRef->lProgramNumber) & -1);
+                this.m_programNumber = channelInfoRef->lProgramNumber;
                 // Reads the program name as a null-terminated UTF-16 string.
-                this.m_programNamePtr = new string((char*) channelInfoRef->szProgramName);
+                this.m_programNamePtr = new string(channelInfoRef->szProgramName);
             }
 
             public bool IsIncluded {
                 [return: MarshalAs(UnmanagedType.U1)]
                 get {
                     // True when bit 0 is clear, as the code tests for zero.
-                    bool retVal = (((int) (((uint) this.m_flags) & 1)) == 0);
-                    return retVal;
+                    return (this.m_flags & 1) == 0;
                 }
             }
 
@@ -258,8 +257,7 @@ namespace SBILBridge {
                 [return: MarshalAs(UnmanagedType.U1)]
                 get {
                     // True when bit 1 (value 2) is clear.
-                    bool retVal = (((int) (((uint) this.m_flags) & 2)) == 0);
-                    return retVal;
+                    return (this.m_flags & 2) == 0;
                 }
             }
 
@@ -267,8 +265,7 @@ namespace SBILBridge {
                 [return: MarshalAs(UnmanagedType.U1)]
                 get {
                     // True when bit 2 (value 4) is clear.
-                    bool retVal = (((int) (((uint) this.m_flags) & 4)) == 0);
-                    return retVal;
+                    return (this.m_flags & 4) == 0;
                 }
             }
 

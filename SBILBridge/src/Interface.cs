@@ -19,7 +19,7 @@ namespace SBILBridge
 
             if (null == request)
                 localResult = false;
-            else if ((IUnknown*)this.GetIUnknown() == request.GetIUnknown())
+            else if (this.GetIUnknown() == request.GetIUnknown())
                 localResult = true;
             else
                 localResult = false;

@@ -262,7 +262,7 @@ internal unsafe partial class Module
         {
             type_info_Destructor(this_);
             if (0 != (flags & 1))
-                operator_delete((void*)this_);
+                operator_delete(this_);
 
             localResult = this_;
         }
@@ -328,7 +328,7 @@ internal unsafe partial class Module
 
         cnt = 0;
         for (; cnt < size; cnt = cnt + 1)
-            *(sbyte*)(d + cnt) = (sbyte)(*(sbyte*)(s + cnt));
+            *(d + cnt) = *(s + cnt);
 
         return dst;
     }
@@ -373,7 +373,7 @@ internal unsafe partial class Module
         if (valuePtr != null)
         {
             CSMValue_SetData(valuePtr, null);
-            operator_delete((void*)valuePtr);
+            operator_delete(valuePtr);
         }
     }
 

@@ -139,7 +139,7 @@ namespace SBILBridge
             // The index only advances when nothing is removed, because RemoveAt shifts the next
             // item into the current slot.
             for(int index = 0; index != m_eventQueuePtr.Count; ) {
-               eventPtr = (QueuedEvent)m_eventQueuePtr[index];
+               eventPtr = m_eventQueuePtr[index];
                if (eventPtr.Translator == this) {
                   m_eventQueuePtr.RemoveAt(index);
                   if (null != eventPtr)
@@ -190,7 +190,7 @@ namespace SBILBridge
             // handlers run while the queue stays open to producers.
             while (0 != eventQueuePtr.Count) {
                Monitor.Enter(syncRootPtr);
-               eventPtr = (QueuedEvent)eventQueuePtr[0];
+               eventPtr = eventQueuePtr[0];
                eventQueuePtr.RemoveAt(0);
                Monitor.Exit(syncRootPtr);
                if (null == eventPtr.Translator)

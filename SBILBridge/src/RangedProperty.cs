@@ -14,7 +14,7 @@ namespace SBILBridge {
         /// </summary>
         public unsafe int MinRange {
             get {
-                return (int) (((uint) *((int*) (((sbyte*) this.m_sbilValueInfoPtr) + 4))) & -1);
+                return *((int*) (((sbyte*) this.m_sbilValueInfoPtr) + 4));
             }
         }
 
@@ -24,7 +24,7 @@ namespace SBILBridge {
         /// </summary>
         public unsafe int MaxRange {
             get {
-                return (int) (((uint) *((int*) (((sbyte*) this.m_sbilValueInfoPtr) + 8))) & -1);
+                return *((int*) (((sbyte*) this.m_sbilValueInfoPtr) + 8));
             }
         }
 

@@ -39,7 +39,7 @@ namespace SBILBridge
 
       unsafe public uint Code {
          get {
-            return (uint)(m_argsPtr->uCode);
+            return m_argsPtr->uCode;
          }
       }
 
@@ -51,7 +51,7 @@ namespace SBILBridge
 
       unsafe public uint Param {
          get {
-            return (uint)(m_argsPtr->uParam);
+            return m_argsPtr->uParam;
          }
       }
       #endregion
