@@ -82,12 +82,12 @@ namespace SBILBridge
       [method: MethodImpl(MethodImplOptions.Synchronized)]
       public virtual event AsyncEventHandler AsyncEvent;
 
-      protected virtual void raise_AsyncEvent(SBILEventArgs value0)
+      protected virtual void raise_AsyncEvent(SBILEventArgs eventArgsPtr)
       {
          AsyncEventHandler evt;
          evt = AsyncEvent;
          if (evt != null)
-            evt(value0);
+            evt(eventArgsPtr);
       }
 
       #endregion AsyncEvent Event
@@ -96,12 +96,12 @@ namespace SBILBridge
       [method: MethodImpl(MethodImplOptions.Synchronized)]
       public virtual event NotificationEventHandler NotificationEvent;
 
-      protected virtual void raise_NotificationEvent(SBILEventArgs value0)
+      protected virtual void raise_NotificationEvent(SBILEventArgs eventArgsPtr)
       {
          NotificationEventHandler evt;
          evt = NotificationEvent;
          if (evt != null)
-            evt(value0);
+            evt(eventArgsPtr);
       }
 
       #endregion NotificationEvent Event

@@ -15,17 +15,17 @@ namespace SBILBridge {
         /// half-built object.
         /// </summary>
         internal unsafe Input(ISBInput* interfacePtr) : base((ISMPropSet*) interfacePtr) {
-            bool flag = false;
+            bool isConstructorSuccessful = false;
             try
             {
                 // The translator field is never assigned here, so this subscription depends on it
                 // already being set when the constructor body runs.
                 this.m_sbilEventTranslatorPtr.SBILAsyncEvent += new SBILEventTranslator.SBILAsyncEventHandler(this.OnSBILEvent);
-                flag = true;
+                isConstructorSuccessful = true;
             }
             finally
             {
-                if (!flag)
+                if (!isConstructorSuccessful)
                 {
                     base.Dispose(true);
                 }
@@ -56,11 +56,11 @@ namespace SBILBridge {
         }
 
         [SpecialName]
-        protected virtual void raise_AsyncEvent(SBILEventArgs value0) {
+        protected virtual void raise_AsyncEvent(SBILEventArgs eventArgsPtr) {
             AsyncEventHandler asyncEvent = this.m_asyncEvent;
             if (asyncEvent != null)
             {
-                asyncEvent(value0);
+                asyncEvent(eventArgsPtr);
             }
         }
 

@@ -13,13 +13,13 @@ namespace SBILBridge
         /// </summary>
         [return: MarshalAs(UnmanagedType.I1)]
         public bool IsEqual(
-            Interface request)
+            Interface other)
         {
             bool localResult;
 
-            if (null == request)
+            if (null == other)
                 localResult = false;
-            else if (this.GetIUnknown() == request.GetIUnknown())
+            else if (this.GetIUnknown() == other.GetIUnknown())
                 localResult = true;
             else
                 localResult = false;
@@ -55,17 +55,17 @@ namespace SBILBridge
         {
             m_interfacePtr = interfacePtr;
 
-            bool localDtorState0;
+            bool isConstructorSuccessful;
 
-            localDtorState0 = false;
+            isConstructorSuccessful = false;
             try
             {
                 this.AddRef();
-                localDtorState0 = true;
+                isConstructorSuccessful = true;
             }
             finally
             {
-                if (false == localDtorState0)
+                if (false == isConstructorSuccessful)
                     base.Dispose(true);
             }
         }

@@ -94,12 +94,12 @@ internal unsafe partial class Module
         CCallbackHandlerBase* this_,
         object eventArgsPtr)
     {
-        System.Runtime.InteropServices.GCHandle handle2;
+        System.Runtime.InteropServices.GCHandle thisHandle;
         System.IntPtr thisHandlePtr;
 
         thisHandlePtr = *(System.IntPtr*)&(this_->thisHandlePtr);
-        handle2 = (GCHandle)thisHandlePtr;
-        System.Threading.Monitor.Enter(handle2.Target);
+        thisHandle = (GCHandle)thisHandlePtr;
+        System.Threading.Monitor.Enter(thisHandle.Target);
 
         {
             System.IntPtr eventArgsHandlePtr = *(System.IntPtr*)&(this_->eventArgsPtr);
@@ -111,8 +111,8 @@ internal unsafe partial class Module
             // The lock handle is read a second time here; it has to resolve to the same object
             // that was entered, or Monitor.Exit throws.
             System.IntPtr thisHandlePtr_ = *(System.IntPtr*)&(this_->thisHandlePtr);
-            GCHandle handle2_ = (GCHandle)thisHandlePtr_;
-            System.Threading.Monitor.Exit(handle2_.Target);
+            GCHandle thisHandle_ = (GCHandle)thisHandlePtr_;
+            System.Threading.Monitor.Exit(thisHandle_.Target);
         }
     }
 
@@ -127,10 +127,10 @@ internal unsafe partial class Module
 
         var eventArgs = ((GCHandle)(*(System.IntPtr*)&(callbackHandlePtr->eventArgsPtr))).Target;
 
-        var thisDelegate = (SBILBridge.EventTranslator)((GCHandle)
+        var translator = (SBILBridge.EventTranslator)((GCHandle)
                 (*(System.IntPtr*)&(callbackHandlePtr->eventHandlerPtr))).Target;
 
-        thisDelegate.Translate(eventArgs);
+        translator.Translate(eventArgs);
 
         return 0;
     }
@@ -228,7 +228,7 @@ internal unsafe partial class Module
     /// and each element takes 12 bytes. Example: count 3 means elements at +0, +12 and +24,
     /// destroyed in the order +24, +12, +0.
     /// </summary>
-    internal static void* type_info_delete_RareTag(
+    internal static void* type_info_DeletingDestructor(
         type_info* this_,
         uint flags)
     {

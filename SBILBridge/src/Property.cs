@@ -46,16 +46,16 @@ namespace SBILBridge
             m_sbilPropSetPtr = sbilPropSetPtr;
             m_sbilPropId = propId;
             {
-                bool localDtorState0 = false;
+                bool isConstructorSuccessful = false;
 
                 try
                 {
                     *(Int32*)((byte*)m_sbilValuePtr + 12) = 0;
-                    localDtorState0 = true;
+                    isConstructorSuccessful = true;
                 }
                 finally
                 {
-                    if (false == localDtorState0)
+                    if (false == isConstructorSuccessful)
                         base.Dispose(true);
                 }
             }
@@ -140,10 +140,10 @@ namespace SBILBridge
             get
             {
                 bool result;
-                uint v1;
+                uint csmValueInfoField0;
 
-                v1 = (uint)*(Int32*)this.m_sbilValueInfoPtr;
-                if (0 != (v1 & 0x1))
+                csmValueInfoField0 = (uint)*(Int32*)this.m_sbilValueInfoPtr;
+                if (0 != (csmValueInfoField0 & 0x1))
                     result = true;
                 else
                     result = false;

@@ -73,12 +73,12 @@ namespace SBILBridge
       [method: MethodImpl(MethodImplOptions.Synchronized)]
       public event RenderEventHandler      RenderEvent;
 
-      protected void raise_RenderEvent(SBILBridge.Defs.SBILRenderCallbackId value0, SBILBridge.Error value1)
+      protected void raise_RenderEvent(SBILBridge.Defs.SBILRenderCallbackId eventId, SBILBridge.Error errorPtr)
       {
          RenderEventHandler evt;
          evt = RenderEvent;
          if (evt != null)
-            evt(value0, value1);
+            evt(eventId, errorPtr);
       }
 
       #endregion RenderEvent Event
@@ -87,12 +87,12 @@ namespace SBILBridge
       [method: MethodImpl(MethodImplOptions.Synchronized)]
       public event VideoSampleEventHandler VideoSampleEvent;
 
-      protected void raise_VideoSampleEvent(VideoSampleData value0)
+      protected void raise_VideoSampleEvent(VideoSampleData videoSamplePtr)
       {
          VideoSampleEventHandler evt;
          evt = VideoSampleEvent;
          if (evt != null)
-            evt(value0);
+            evt(videoSamplePtr);
       }
 
       #endregion VideoSampleEvent Event
@@ -115,12 +115,12 @@ namespace SBILBridge
       [method: MethodImpl(MethodImplOptions.Synchronized)]
       public virtual event AsyncEventHandler AsyncEvent;
 
-      protected virtual void raise_AsyncEvent(SBILEventArgs value0)
+      protected virtual void raise_AsyncEvent(SBILEventArgs eventArgsPtr)
       {
          AsyncEventHandler evt;
          evt = AsyncEvent;
          if (evt != null)
-            evt(value0);
+            evt(eventArgsPtr);
       }
 
       #endregion AsyncEvent Event

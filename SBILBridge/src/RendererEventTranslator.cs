@@ -15,12 +15,12 @@ namespace SBILBridge
       #endregion
       #endregion
 
-      protected void raise_RendererEvent(object value0)
+      protected void raise_RendererEvent(object eventArgs)
       {
          EventHandler evt;
          evt = RendererEvent;
          if (evt != null)
-            evt(value0);
+            evt(eventArgs);
       }
 
       unsafe internal ISMRenderNotify *RenderNotifyInterface {

@@ -11,12 +11,12 @@ namespace SBILBridge
       internal event SBILAsyncEventHandler SBILAsyncEvent;
       #endregion
 
-      protected void raise_SBILAsyncEvent(SBILEventArgs value0)
+      protected void raise_SBILAsyncEvent(SBILEventArgs eventArgsPtr)
       {
          SBILAsyncEventHandler evt;
          evt = SBILAsyncEvent;
          if (evt != null)
-            evt(value0);
+            evt(eventArgsPtr);
       }
 
       /// <summary>

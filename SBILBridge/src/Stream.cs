@@ -79,12 +79,12 @@ namespace SBILBridge
       [method: MethodImpl(MethodImplOptions.Synchronized)]
       public virtual event AsyncEventHandler AsyncEvent;
 
-      protected virtual void raise_AsyncEvent(SBILEventArgs value0)
+      protected virtual void raise_AsyncEvent(SBILEventArgs eventArgsPtr)
       {
          AsyncEventHandler evt;
          evt = AsyncEvent;
          if (evt != null)
-            evt(value0);
+            evt(eventArgsPtr);
       }
 
       #endregion AsyncEvent Event
