@@ -109,13 +109,13 @@ namespace ObreVel.Controls
 
         protected override void OnMouseMove(MouseEventArgs e)
         {
-            MouseButtonEventArgs e1 = new MouseButtonEventArgs(e.MouseDevice, e.Timestamp, MouseButton.Left);
+            MouseButtonEventArgs buttonArgs = new MouseButtonEventArgs(e.MouseDevice, e.Timestamp, MouseButton.Left);
 
 
-            expectedValue = ValueAtMousePos(e1);
+            expectedValue = ValueAtMousePos(buttonArgs);
 
             if (e.LeftButton == MouseButtonState.Pressed)
-                Value = ValueAtMousePos(e1);
+                Value = ValueAtMousePos(buttonArgs);
             base.OnMouseMove(e);
 
         }

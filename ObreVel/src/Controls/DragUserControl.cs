@@ -83,7 +83,6 @@ namespace ObreVel.Controls
 					this.startPoint = e.GetPosition(base.TemplatedParent as UIElement);
 					TranslateTransform translateTransform = elem.RenderTransform as TranslateTransform;
 					this.startPoint.X -= translateTransform.X;
-					translateTransform = (elem.RenderTransform as TranslateTransform);
 					this.startPoint.Y -= translateTransform.Y;
 					// The mouse is captured so that move and release events keep arriving after
 					// the pointer leaves the control.

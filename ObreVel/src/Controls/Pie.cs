@@ -46,8 +46,8 @@ namespace ObreVel.Controls
             {
                 // Values are scaled by the range but minValue is not subtracted. Example: begin 0,
                 // end 270, range 0..100, value 50 gives an end angle of 135.
-                double angleBegin2_temp = angleBegin + (angleEnd - angleBegin) * value2 / (maxValue - minValue);
-                double angleEnd_temp = angleBegin + (angleEnd - angleBegin) * value / (maxValue - minValue);
+                double startAngle = angleBegin + (angleEnd - angleBegin) * value2 / (maxValue - minValue);
+                double endAngle = angleBegin + (angleEnd - angleBegin) * value / (maxValue - minValue);
 
                 PathGeometry path = new PathGeometry();
                 EllipseGeometry ellipse = new EllipseGeometry(new Rect(0, 0, this.ActualWidth, this.ActualHeight));
@@ -58,9 +58,8 @@ namespace ObreVel.Controls
                 // ellipse, so intersecting with the ellipse leaves a clean round edge.
                 for (int i = 0; i <= 4; i++)
                 {
-                    // Despite the name, this holds an angle in radians.
-                    double radius = Math.PI * (angleBegin2_temp + (double)i / 4 * (angleEnd_temp - angleBegin2_temp)) / 180;
-                    LineSegment line = new LineSegment(new Point(this.ActualWidth * (0.5 + 1.5 * Math.Cos(radius)), this.ActualHeight * (0.5 + 1.5 * Math.Sin(radius))), false);
+                    double radians = Math.PI * (startAngle + (double)i / 4 * (endAngle - startAngle)) / 180;
+                    LineSegment line = new LineSegment(new Point(this.ActualWidth * (0.5 + 1.5 * Math.Cos(radians)), this.ActualHeight * (0.5 + 1.5 * Math.Sin(radians))), false);
 
                     figure.Segments.Add(line);
                 }

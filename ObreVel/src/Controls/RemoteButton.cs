@@ -270,8 +270,8 @@ namespace ObreVel.Controls
 				// has the states down the image and the sub-states across it.
 				int numStates = MaxState * 3 + 1;
 				bool vertical = this is RemoteButtonVerticalSource;
-				this.Width = ImageSource.Width / ((double)(vertical ? MaxSubState : numStates));
-				this.Height = ImageSource.Height / ((double)(vertical ? numStates : MaxSubState));
+				this.Width = ImageSource.Width / (vertical ? MaxSubState : numStates);
+				this.Height = ImageSource.Height / (vertical ? numStates : MaxSubState);
 				this.InvalidateVisual();
 			}
 		}
@@ -318,8 +318,8 @@ namespace ObreVel.Controls
 				
 				int numStates = MaxState * 3 + 1;
 				
-				double ratioX = ImageSource.Width / ((double)(numStates));
-				double ratioY = ImageSource.Height / ((double)(MaxSubState));
+				double ratioX = ImageSource.Width / numStates;
+				double ratioY = ImageSource.Height / MaxSubState;
 
 				if (IsEnabled)
 				{
@@ -373,16 +373,15 @@ namespace ObreVel.Controls
 
 				if (frame.Clip != null)
 				{
-					Rect tmp = frame.Clip.Bounds;
-					clip = new RectangleGeometry(tmp);
+					clip = new RectangleGeometry(frame.Clip.Bounds);
 				}
 
 				dc.PushClip(clip);
 
 				int numStates = MaxState * 3 + 1;
 
-				double ratioX = ImageSource.Width / ((double)(MaxSubState));
-				double ratioY = ImageSource.Height / ((double)(numStates));
+				double ratioX = ImageSource.Width / MaxSubState;
+				double ratioY = ImageSource.Height / numStates;
 
 				dc.DrawImage(ImageSource, new Rect(
 					-ratioX * SubStateValue,
