@@ -33,7 +33,7 @@ namespace ObreVel.Converters
             // Drops a fixed 8-character prefix; the rest must look like "remote/button", or
             // Substring throws when no "/" is present.
             path = path.Remove(0, 8);
-            path = path.Replace("\\" + "", "/");
+            path = path.Replace("\\", "/");
             string remoteName = path.Substring(0, path.IndexOf("/"));
             string buttonName = path.Substring(remoteName.Length + 1);
             string pkgPath = globalPath + "Remotes\\" + remoteName + ".rcx.enc";
@@ -42,12 +42,12 @@ namespace ObreVel.Converters
             if (File.Exists(pkgPath))
             {
                 using FileStream encryptedFileStream = new FileStream(pkgPath, FileMode.Open, FileAccess.Read);
-                using MemoryStream decrytedTempStream = new MemoryStream();
+                using MemoryStream decryptedTempStream = new MemoryStream();
 
-                CryptoMemoryStream.DecryptStream(encryptedFileStream, decrytedTempStream, "ENCRYPTION_KEY_PLACEHOLDER");
+                CryptoMemoryStream.DecryptStream(encryptedFileStream, decryptedTempStream, "ENCRYPTION_KEY_PLACEHOLDER");
                 // Decryption must finish before Package.Open, which reads the package from the
                 // decrypted memory stream.
-                using (Package pkg = Package.Open(decrytedTempStream))
+                using (Package pkg = Package.Open(decryptedTempStream))
                 {
                     PackagePart packagePart = null;
 
@@ -75,7 +75,7 @@ namespace ObreVel.Converters
                     { 
                     }
                 }
-                decrytedTempStream.Close();
+                decryptedTempStream.Close();
                 encryptedFileStream.Close();
             }
             return bi;
