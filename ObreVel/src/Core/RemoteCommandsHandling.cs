@@ -138,10 +138,10 @@ namespace ObreVel.Core
             CHANNEL_LAST
         }
 
-        bool SetChannel(string nCmdId, int number)
+        bool SetChannel(string commandId, int number)
         {
             teChannelCtrl channelCtrl;
-            switch (nCmdId)
+            switch (commandId)
             {
                 case ID_CTRL_CHANNEL_NUMBER:
                     channelCtrl = teChannelCtrl.CHANNEL_EXPLICIT;
@@ -209,7 +209,6 @@ namespace ObreVel.Core
                             {
                                 lastChannel = SlingDir.CurrentIxdarel.Ixdarel.Inputs.CurrentInput.Channels.CurrentChannel;
                                 channelTemp.SwitchTo();
-                                int temp = channelTemp.Number;
                                 break;
                             }
                         }
@@ -223,7 +222,6 @@ namespace ObreVel.Core
                             index = 0;
                         lastChannel = SlingDir.CurrentIxdarel.Ixdarel.Inputs.CurrentInput.Channels.CurrentChannel;
                         SlingDir.CurrentIxdarel.Ixdarel.Inputs.CurrentInput.Channels[index].SwitchTo();
-                        int temp1 = SlingDir.CurrentIxdarel.Ixdarel.Inputs.CurrentInput.Channels[index].Number;
                         break;
 
                     case teChannelCtrl.CHANNEL_DOWN:
@@ -234,14 +232,12 @@ namespace ObreVel.Core
                             index = SlingDir.CurrentIxdarel.Ixdarel.Inputs.CurrentInput.Channels.Count - 1;
                         lastChannel = SlingDir.CurrentIxdarel.Ixdarel.Inputs.CurrentInput.Channels.CurrentChannel;
                         SlingDir.CurrentIxdarel.Ixdarel.Inputs.CurrentInput.Channels[index].SwitchTo();
-                        int temp2 = SlingDir.CurrentIxdarel.Ixdarel.Inputs.CurrentInput.Channels[index].Number;
                         break;
                     case teChannelCtrl.CHANNEL_LAST:
                         if (lastChannel != null)
                         {
                             Channel tmp = SlingDir.CurrentIxdarel.Ixdarel.Inputs.CurrentInput.Channels.CurrentChannel;
                             lastChannel.SwitchTo();
-                            int temp4 = lastChannel.Number;
                             lastChannel = tmp;
                         }
                         break;
