@@ -227,25 +227,25 @@ namespace ObreVel.Favorites
             doc.Load(xmlStream);
 
             XmlNode root = doc.DocumentElement;
-            XmlNodeList l1 = root.ChildNodes;
+            XmlNodeList nodes = root.ChildNodes;
             int rc = 0;
 
-            foreach (XmlNode o1 in l1)
+            foreach (XmlNode node in nodes)
             {
-                string tag = o1.Name;
+                string tag = node.Name;
                 if (tag == "Item")
                 {
 
                     Favorite item = new Favorite();
 
-                    item.Caption = XamlHelpers.GetXmlAttribute(o1, "Caption");
-                    item.Type = XamlHelpers.GetXmlAttribute(o1, "Type") == "channel" ? Favorite.FavoriteType.channel : Favorite.FavoriteType.command;
-                    item.IsImage = XamlHelpers.GetXmlAttribute(o1, "IsImage") == "true" ? true : false;
-                    item.Number = XamlHelpers.ParseInt(XamlHelpers.GetXmlAttribute(o1, "Number"));
-                    item.Description = XamlHelpers.GetXmlAttribute(o1, "Description");
+                    item.Caption = XamlHelpers.GetXmlAttribute(node, "Caption");
+                    item.Type = XamlHelpers.GetXmlAttribute(node, "Type") == "channel" ? Favorite.FavoriteType.channel : Favorite.FavoriteType.command;
+                    item.IsImage = XamlHelpers.GetXmlAttribute(node, "IsImage") == "true" ? true : false;
+                    item.Number = XamlHelpers.ParseInt(XamlHelpers.GetXmlAttribute(node, "Number"));
+                    item.Description = XamlHelpers.GetXmlAttribute(node, "Description");
 
 
-                    item.ImagePath = XamlHelpers.GetXmlAttribute(o1, "Image");
+                    item.ImagePath = XamlHelpers.GetXmlAttribute(node, "Image");
 
 
                     FavoritesList.Add(item);
@@ -309,24 +309,24 @@ namespace ObreVel.Favorites
             doc.Load(xmlStream);
 
             XmlNode root = doc.DocumentElement;
-            XmlNodeList l1 = root.ChildNodes;
+            XmlNodeList nodes = root.ChildNodes;
             int rc = 0;
 
-            foreach (XmlNode o1 in l1)
+            foreach (XmlNode node in nodes)
             {
-                string tag = o1.Name;
+                string tag = node.Name;
                 if (tag == "Item")
                 {
 
                     Favorite item = new Favorite();
 
-                    item.Id= XamlHelpers.GetXmlAttribute(o1,"id");
-                    item.Caption = XamlHelpers.GetXmlAttribute(o1, "caption");
-                    item.Type = XamlHelpers.GetXmlAttribute(o1, "type") == "channel" ? Favorite.FavoriteType.channel : Favorite.FavoriteType.command;
-                    item.IsImage = XamlHelpers.GetXmlAttribute(o1, "is.image") == "true" ? true : false;
-                    item.Number = XamlHelpers.ParseInt(XamlHelpers.GetXmlAttribute(o1, "number"));
-                    item.Description = XamlHelpers.GetXmlAttribute(o1, "description");
-                    item.ImagePath = XamlHelpers.GetXmlAttribute(o1, "image");
+                    item.Id= XamlHelpers.GetXmlAttribute(node,"id");
+                    item.Caption = XamlHelpers.GetXmlAttribute(node, "caption");
+                    item.Type = XamlHelpers.GetXmlAttribute(node, "type") == "channel" ? Favorite.FavoriteType.channel : Favorite.FavoriteType.command;
+                    item.IsImage = XamlHelpers.GetXmlAttribute(node, "is.image") == "true" ? true : false;
+                    item.Number = XamlHelpers.ParseInt(XamlHelpers.GetXmlAttribute(node, "number"));
+                    item.Description = XamlHelpers.GetXmlAttribute(node, "description");
+                    item.ImagePath = XamlHelpers.GetXmlAttribute(node, "image");
 
                     if (item.IsImage && item.ImagePath.Length > 0)
                     {
