@@ -69,7 +69,6 @@ namespace ObreVel.Managers
 			this._current = default(StructPlayerEncodeSettingsXAML);
 			this.PagePlayers = new Collection<PagePlayVideo>();
 			this.ixdarel = Ixdarel;
-			this.PagePlayers = new Collection<PagePlayVideo>();
 			this.player = PlayerStruct.StaticPlayer;
 			// The previous owner's handlers are removed first, so a frame is never delivered twice
 			// to two owners.
@@ -239,8 +238,7 @@ namespace ObreVel.Managers
 									this.player.Stream.EncodeSettings.FrameRate = structPlayerEncodeSettingsXAML.FrameRate;
 									this.player.Stream.EncodeSettings.VideoBitrate = structPlayerEncodeSettingsXAML.VideoBitrate;
 									this.player.Stream.EncodeSettings.VideoResolution = structPlayerEncodeSettingsXAML.VideoResolution;
-									result = structPlayerEncodeSettingsXAML;
-									return result;
+									return structPlayerEncodeSettingsXAML;
 								}
 								else
 								{
@@ -325,7 +323,7 @@ namespace ObreVel.Managers
 			}
 		}
 
-		public void RemotePagePlayer(PagePlayVideo pagePlayer)
+		public void RemovePagePlayer(PagePlayVideo pagePlayer)
 		{
 			this.PagePlayers.Remove(pagePlayer);
 			pagePlayer.Player = null;
@@ -401,7 +399,7 @@ namespace ObreVel.Managers
 				// reference.
 				while (this.PagePlayers.Count > 0)
 				{
-					this.RemotePagePlayer(this.PagePlayers[0]);
+					this.RemovePagePlayer(this.PagePlayers[0]);
 				}
 				try
 				{

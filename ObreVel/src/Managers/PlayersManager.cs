@@ -26,45 +26,45 @@ namespace ObreVel.Managers
 
 		private SlingStream.StreamingStoppedEventHandler streamingStoppedHandler;
 
-		private void ReadPlayerEncodeSettings(Storage optionsManager)
+		private void ReadPlayerEncodeSettings(Storage storage)
 		{
 			// A missing count reads as "0" and gives an empty array; a non-numeric value makes
 			// Convert throw.
-			int num = Convert.ToInt32(optionsManager.GetNameField("GlobalSettings", "CountPropertyGroup", "0"));
-			PlayersManager.playerEncodeSettings = new StructPlayerEncodeSettingsXAML[num];
-			for (int i = 0; i < num; i++)
+			int count = Convert.ToInt32(storage.GetNameField("GlobalSettings", "CountPropertyGroup", "0"));
+			PlayersManager.playerEncodeSettings = new StructPlayerEncodeSettingsXAML[count];
+			for (int i = 0; i < count; i++)
 			{
 				// Profiles are stored in sections "PlayerEncodeSettings0", "PlayerEncodeSettings1"
 				// and so on, matching the layout that SavePlayerEncodeSettings writes.
 				string key = "PlayerEncodeSettings" + Convert.ToString(i);
-				PlayersManager.playerEncodeSettings[i].ProfileName = optionsManager.GetNameField(key, "ProfileName", "default");
-				PlayersManager.playerEncodeSettings[i].ProfileNameEncodeSettings = optionsManager.GetNameField(key, "ProfileNameEncodeSettings", "Manual");
-				PlayersManager.playerEncodeSettings[i].AudioBitrate = Convert.ToInt32(optionsManager.GetNameField(key, "AudioBitrate", "16"));
-				PlayersManager.playerEncodeSettings[i].FrameInterval = Convert.ToInt32(optionsManager.GetNameField(key, "FrameInterval", "5"));
-				PlayersManager.playerEncodeSettings[i].FrameRate = Convert.ToInt32(optionsManager.GetNameField(key, "FrameRate", "30"));
-				PlayersManager.playerEncodeSettings[i].VideoBitrate = Convert.ToInt32(optionsManager.GetNameField(key, "VideoBitrate", "1000"));
+				PlayersManager.playerEncodeSettings[i].ProfileName = storage.GetNameField(key, "ProfileName", "default");
+				PlayersManager.playerEncodeSettings[i].ProfileNameEncodeSettings = storage.GetNameField(key, "ProfileNameEncodeSettings", "Manual");
+				PlayersManager.playerEncodeSettings[i].AudioBitrate = Convert.ToInt32(storage.GetNameField(key, "AudioBitrate", "16"));
+				PlayersManager.playerEncodeSettings[i].FrameInterval = Convert.ToInt32(storage.GetNameField(key, "FrameInterval", "5"));
+				PlayersManager.playerEncodeSettings[i].FrameRate = Convert.ToInt32(storage.GetNameField(key, "FrameRate", "30"));
+				PlayersManager.playerEncodeSettings[i].VideoBitrate = Convert.ToInt32(storage.GetNameField(key, "VideoBitrate", "1000"));
 				// Unknown resolution text, including the "None" default, is converted to 128x96.
-				string value = optionsManager.GetNameField(key, "VideoResolution", "None");
+				string value = storage.GetNameField(key, "VideoResolution", "None");
 				PlayersManager.playerEncodeSettings[i].VideoResolution = StructPlayerEncodeSettingsXAML.ConvertFromString(value);
-				PlayersManager.playerEncodeSettings[i].VideoSmoothness = Convert.ToInt32(optionsManager.GetNameField(key, "VideoSmoothness", "50"));
+				PlayersManager.playerEncodeSettings[i].VideoSmoothness = Convert.ToInt32(storage.GetNameField(key, "VideoSmoothness", "50"));
 			}
 		}
 
-		private void SavePlayerEncodeSettings(Storage optionsManager)
+		private void SavePlayerEncodeSettings(Storage storage)
 		{
 			// The count is written first, so reading back knows how many indexed sections to read.
-			optionsManager.SetNameField("GlobalSettings", "CountPropertyGroup", Convert.ToString(PlayersManager.playerEncodeSettings.Length));
+			storage.SetNameField("GlobalSettings", "CountPropertyGroup", Convert.ToString(PlayersManager.playerEncodeSettings.Length));
 			for (int i = 0; i < PlayersManager.playerEncodeSettings.Length; i++)
 			{
-				string text = "PlayerEncodeSettings" + Convert.ToString(i);
-				optionsManager.SetNameField(text, "ProfileName", Convert.ToString(PlayersManager.playerEncodeSettings[i].ProfileName));
-				optionsManager.SetNameField(text, "ProfileNameEncodeSettings", Convert.ToString(PlayersManager.playerEncodeSettings[i].ProfileNameEncodeSettings));
-				optionsManager.SetNameField(text, "AudioBitrate", Convert.ToString(PlayersManager.playerEncodeSettings[i].AudioBitrate));
-				optionsManager.SetNameField(text, "FrameInterval", Convert.ToString(PlayersManager.playerEncodeSettings[i].FrameInterval));
-				optionsManager.SetNameField(text, "FrameRate", Convert.ToString(PlayersManager.playerEncodeSettings[i].FrameRate));
-				optionsManager.SetNameField(text, "VideoBitrate", Convert.ToString(PlayersManager.playerEncodeSettings[i].VideoBitrate));
-				optionsManager.SetNameField(text, "VideoResolution", StructPlayerEncodeSettingsXAML.ConvertToString(PlayersManager.playerEncodeSettings[i].VideoResolution));
-				optionsManager.SetNameField(text, "VideoSmoothness", Convert.ToString(PlayersManager.playerEncodeSettings[i].VideoSmoothness));
+				string key = "PlayerEncodeSettings" + Convert.ToString(i);
+				storage.SetNameField(key, "ProfileName", Convert.ToString(PlayersManager.playerEncodeSettings[i].ProfileName));
+				storage.SetNameField(key, "ProfileNameEncodeSettings", Convert.ToString(PlayersManager.playerEncodeSettings[i].ProfileNameEncodeSettings));
+				storage.SetNameField(key, "AudioBitrate", Convert.ToString(PlayersManager.playerEncodeSettings[i].AudioBitrate));
+				storage.SetNameField(key, "FrameInterval", Convert.ToString(PlayersManager.playerEncodeSettings[i].FrameInterval));
+				storage.SetNameField(key, "FrameRate", Convert.ToString(PlayersManager.playerEncodeSettings[i].FrameRate));
+				storage.SetNameField(key, "VideoBitrate", Convert.ToString(PlayersManager.playerEncodeSettings[i].VideoBitrate));
+				storage.SetNameField(key, "VideoResolution", StructPlayerEncodeSettingsXAML.ConvertToString(PlayersManager.playerEncodeSettings[i].VideoResolution));
+				storage.SetNameField(key, "VideoSmoothness", Convert.ToString(PlayersManager.playerEncodeSettings[i].VideoSmoothness));
 			}
 		}
 
@@ -178,7 +178,7 @@ namespace ObreVel.Managers
 			PlayerStruct playerStruct;
 			if (this.Players.TryGetValue(Ixdarel, out playerStruct))
 			{
-				playerStruct.RemotePagePlayer(pagePlayVideo);
+				playerStruct.RemovePagePlayer(pagePlayVideo);
 				// When the last page for a box leaves, the entry is dropped; while the shared
 				// player still plays this box, its stream events are unhooked and it is stopped.
 				if (playerStruct.PagesCount < 1)
@@ -275,14 +275,14 @@ namespace ObreVel.Managers
 			{
 				foreach (KeyValuePair<Ixdarel, PlayerStruct> keyValuePair in this.Players)
 				{
-					PlayerStruct value = keyValuePair.Value;
-					Player player = value.GetPlayer();
+					PlayerStruct playerStruct = keyValuePair.Value;
+					Player player = playerStruct.GetPlayer();
 					player.Stream.StreamingStarted -= new SlingStream.StreamingStartedEventHandler(this.Stream_StreamingStarted);
 					player.Stream.StreamingStopped -= new SlingStream.StreamingStoppedEventHandler(this.Stream_StreamingStopped);
 					// The dispatcher is disabled before stopping, so any queued frame callbacks do
 					// not run during teardown.
-					value.Dispatcher.DisableProcessing();
-					value.Stop();
+					playerStruct.Dispatcher.DisableProcessing();
+					playerStruct.Stop();
 				}
 				this.Players.Clear();
 				// The shared player is disposed after all wrappers have stopped; later wrappers

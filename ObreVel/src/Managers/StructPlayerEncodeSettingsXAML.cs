@@ -30,44 +30,43 @@ namespace ObreVel.Managers
 		/// </summary>
 		public static StreamVideoResolution ConvertFromString(string value)
 		{
-			string a = value;
-			if (a == "160x120")
+			if (value == "160x120")
 			{
 				return StreamVideoResolution.Res160x120;
 			}
-			if (a == "176x120")
+			if (value == "176x120")
 			{
 				return StreamVideoResolution.Res176x120;
 			}
-			if (a == "224x176")
+			if (value == "224x176")
 			{
 				return StreamVideoResolution.Res224x176;
 			}
-			if (a == "256x192")
+			if (value == "256x192")
 			{
 				return StreamVideoResolution.Res256x192;
 			}
-			if (a == "320x240")
+			if (value == "320x240")
 			{
 				return StreamVideoResolution.Res320x240;
 			}
-			if (a == "320x480")
+			if (value == "320x480")
 			{
 				return StreamVideoResolution.Res320x480;
 			}
-			if (a == "352x240")
+			if (value == "352x240")
 			{
 				return StreamVideoResolution.Res352x240;
 			}
-			if (a == "448x240")
+			if (value == "448x240")
 			{
 				return StreamVideoResolution.Res448x240;
 			}
-			if (a == "640x240")
+			if (value == "640x240")
 			{
 				return StreamVideoResolution.Res640x240;
 			}
-			if (a == "640x480")
+			if (value == "640x480")
 			{
 				return StreamVideoResolution.Res640x480;
 			}
