@@ -160,38 +160,38 @@ namespace ObreVel.Pages
                 sliderVideoSmoothness.ValueChanged += new RoutedPropertyChangedEventHandler<double>(slider_ValueChanged);
             }
 
-            RectangleSlider rectangleSlider2 = GetTemplateChild("PART_rectangleSliderVideoResolution") as RectangleSlider;
-            if (rectangleSlider2 != null)
+            RectangleSlider rectangleSliderVideoResolution = GetTemplateChild("PART_rectangleSliderVideoResolution") as RectangleSlider;
+            if (rectangleSliderVideoResolution != null)
             {
-                rectangleSlider2.ValueChanged += new RoutedPropertyChangedEventHandler<double>(slider_ValueChanged);
-                rectangleSlider2.IsSnapToTickEnabled = true;
+                rectangleSliderVideoResolution.ValueChanged += new RoutedPropertyChangedEventHandler<double>(slider_ValueChanged);
+                rectangleSliderVideoResolution.IsSnapToTickEnabled = true;
                 // Tick k selects the k-th label, so Maximum must equal the label count minus one:
                 // 11 resolutions give 0..10, and the tick loop must cover the same range.
-                rectangleSlider2.TicksLabels = "128x96,160x120,176x120,224x176,256x192,320x240,320x480,352x240,448x240,640x240,640x480";
-                rectangleSlider2.Minimum = 0;
-                rectangleSlider2.Maximum = 10;
-                rectangleSlider2.Ticks = new DoubleCollection();
+                rectangleSliderVideoResolution.TicksLabels = "128x96,160x120,176x120,224x176,256x192,320x240,320x480,352x240,448x240,640x240,640x480";
+                rectangleSliderVideoResolution.Minimum = 0;
+                rectangleSliderVideoResolution.Maximum = 10;
+                rectangleSliderVideoResolution.Ticks = new DoubleCollection();
                 for (int d = 0; d <= 10; d++)
                 {
-                    rectangleSlider2.Ticks.Add(d);
+                    rectangleSliderVideoResolution.Ticks.Add(d);
                 }
             }
 
-            RectangleSlider rectangleSlider3 = GetTemplateChild("PART_rectangleSliderAudioBitrate") as RectangleSlider;
-            if (rectangleSlider3 != null)
+            RectangleSlider rectangleSliderAudioBitrate = GetTemplateChild("PART_rectangleSliderAudioBitrate") as RectangleSlider;
+            if (rectangleSliderAudioBitrate != null)
             {
                 // Ten bitrate labels give tick indices 0..9; the loop uses "< 10" to match Maximum
                 // = 9.
-                rectangleSlider3.Maximum = 9;
-                rectangleSlider3.Minimum = 0;
-                rectangleSlider3.IsSnapToTickEnabled = true;
-                rectangleSlider3.TicksLabels = "16,20,32,40,48,64,96,128,256,384";
-                rectangleSlider3.Ticks = new DoubleCollection();
+                rectangleSliderAudioBitrate.Maximum = 9;
+                rectangleSliderAudioBitrate.Minimum = 0;
+                rectangleSliderAudioBitrate.IsSnapToTickEnabled = true;
+                rectangleSliderAudioBitrate.TicksLabels = "16,20,32,40,48,64,96,128,256,384";
+                rectangleSliderAudioBitrate.Ticks = new DoubleCollection();
                 for (int d = 0; d < 10; d++)
                 {
-                    rectangleSlider3.Ticks.Add(d);
+                    rectangleSliderAudioBitrate.Ticks.Add(d);
                 }
-                rectangleSlider3.ValueChanged += new RoutedPropertyChangedEventHandler<double>(slider_ValueChanged);
+                rectangleSliderAudioBitrate.ValueChanged += new RoutedPropertyChangedEventHandler<double>(slider_ValueChanged);
             }
             
             Button butonOk = GetTemplateChild("PART_butonOk") as Button;
@@ -324,36 +324,34 @@ namespace ObreVel.Pages
                         sliderVideoSmoothness.Value = settings.VideoSmoothness;
                     }
 
-                    RectangleSlider rectangleSlider2 = GetTemplateChild("PART_rectangleSliderVideoResolution") as RectangleSlider;
-                    if (rectangleSlider2 != null)
+                    RectangleSlider rectangleSliderVideoResolution = GetTemplateChild("PART_rectangleSliderVideoResolution") as RectangleSlider;
+                    if (rectangleSliderVideoResolution != null)
                     {
                         // The resolution is matched by its text form, so ConvertToString must
                         // produce exactly the "WxH" spelling used in TicksLabels.
                         string strVideoResolution = StructPlayerEncodeSettingsXAML.ConvertToString(settings.VideoResolution);
-                        string[] items = rectangleSlider2.TicksLabels.Split(',');
+                        string[] items = rectangleSliderVideoResolution.TicksLabels.Split(',');
                         for (int k = 0; k < items.Length; k++)
                         {
                             if (items[k] == strVideoResolution)
                             {
-                                rectangleSlider2.Value = k;
+                                rectangleSliderVideoResolution.Value = k;
                             }
                         }
                     }
                     
-                     object ob = GetTemplateChild("PART_rectangleSliderAudioBitrate");
-
-                    RectangleSlider rectangleSlider3 = ob as RectangleSlider;
-                    if (rectangleSlider3 != null)
+                    RectangleSlider rectangleSliderAudioBitrate = GetTemplateChild("PART_rectangleSliderAudioBitrate") as RectangleSlider;
+                    if (rectangleSliderAudioBitrate != null)
                     {
                         // Matched as a plain integer string, for example 128 matches tick 7 of
                         // "16,20,32,40,48,64,96,128,256,384".
                         string strAudioBitrate = settings.AudioBitrate.ToString();
-                        string[] items = rectangleSlider3.TicksLabels.Split(',');
+                        string[] items = rectangleSliderAudioBitrate.TicksLabels.Split(',');
                         for (int k = 0; k < items.Length; k++)
                         {
                             if (items[k] == strAudioBitrate)
                             {
-                                rectangleSlider3.Value = k;
+                                rectangleSliderAudioBitrate.Value = k;
                             }
                         }
                     }
@@ -419,18 +417,18 @@ namespace ObreVel.Pages
                         settings.VideoSmoothness = (int)sliderVideoSmoothness.Value;
                     }
 
-                    RectangleSlider rectangleSlider2 = GetTemplateChild("PART_rectangleSliderVideoResolution") as RectangleSlider;
-                    if (rectangleSlider2 != null)
+                    RectangleSlider rectangleSliderVideoResolution = GetTemplateChild("PART_rectangleSliderVideoResolution") as RectangleSlider;
+                    if (rectangleSliderVideoResolution != null)
                     {
-                        settings.VideoResolution = StructPlayerEncodeSettingsXAML.ConvertFromString(rectangleSlider2.ValueLabel);
+                        settings.VideoResolution = StructPlayerEncodeSettingsXAML.ConvertFromString(rectangleSliderVideoResolution.ValueLabel);
                     }
 
-                    RectangleSlider rectangleSlider3 = GetTemplateChild("PART_rectangleSliderAudioBitrate") as RectangleSlider;
-                    if (rectangleSlider3 != null)
+                    RectangleSlider rectangleSliderAudioBitrate = GetTemplateChild("PART_rectangleSliderAudioBitrate") as RectangleSlider;
+                    if (rectangleSliderAudioBitrate != null)
                     {
                         // ValueLabel is the tick label text, for example "64" at index 5; a label
                         // that is not numeric makes ToInt32 throw.
-                        settings.AudioBitrate = (System.Convert.ToInt32(rectangleSlider3.ValueLabel));
+                        settings.AudioBitrate = (System.Convert.ToInt32(rectangleSliderAudioBitrate.ValueLabel));
                     }
 
                     PlayersManager.playerEncodeSettings[i] = settings;

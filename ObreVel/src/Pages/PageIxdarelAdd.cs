@@ -208,10 +208,10 @@ namespace ObreVel.Pages
                     textBoxFinderID.Text = "";
                 }
 
-                PasswordBox textBoxPassword = this.GetTemplateChild("PART_passwordBoxPassword") as PasswordBox;
-                if (textBoxPassword != null)
+                PasswordBox passwordBoxPassword = this.GetTemplateChild("PART_passwordBoxPassword") as PasswordBox;
+                if (passwordBoxPassword != null)
                 {
-                    textBoxPassword.Password = "";
+                    passwordBoxPassword.Password = "";
                 }
             }
             else
@@ -246,7 +246,6 @@ namespace ObreVel.Pages
                 // With no directory or no selection, the edit fields keep whatever they held.
                 if (SlingDir != null && SlingDir.SelectIxdarel != null)
                 {
-                    object elem = this.GetTemplateChild("PART_textBoxAlias");
                     TextBox textBoxAlias = this.GetTemplateChild("PART_textBoxAlias") as TextBox;
                     if (textBoxAlias != null)
                     {

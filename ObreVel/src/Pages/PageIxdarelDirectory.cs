@@ -37,11 +37,11 @@ namespace ObreVel.Pages
                 AddIxdarel(this, null);
         }
 
-        public event RoutedEventHandler RemoteIxdarel;
-        protected virtual void OnRemoteIxdarel()
+        public event RoutedEventHandler RemoveIxdarel;
+        protected virtual void OnRemoveIxdarel()
         {
-            if (RemoteIxdarel != null)
-                RemoteIxdarel(this, null);
+            if (RemoveIxdarel != null)
+                RemoveIxdarel(this, null);
         }
 
         public event RoutedEventHandler PropertyIxdarel;
@@ -260,7 +260,7 @@ namespace ObreVel.Pages
         }
         private void buttonRemove_Click(object sender, RoutedEventArgs e)
         {//Bubble event's outside,
-            OnRemoteIxdarel();
+            OnRemoveIxdarel();
         }
         private void buttonProperty_Click(object sender, RoutedEventArgs e)
         {

@@ -221,12 +221,12 @@ namespace ObreVel.Pages
                 // Width and Height are device-independent sizes cast to int, so any fraction is
                 // dropped.
                 RenderTargetBitmap rtb = new RenderTargetBitmap((int)_screenShot.Width, (int)_screenShot.Height, _screenShot.DpiX, _screenShot.DpiY, PixelFormats.Pbgra32);
-                Image im2 = new Image();
-                im2.Source = _screenShot;
+                Image shotImage = new Image();
+                shotImage.Source = _screenShot;
                 // Same flip as on screen, so the PNG matches what was shown.
-                im2.RenderTransform = new ScaleTransform(1, -1, 0,
+                shotImage.RenderTransform = new ScaleTransform(1, -1, 0,
                    _screenShot.Height / 2);
-                grid.Children.Add(im2);
+                grid.Children.Add(shotImage);
                 // Measure and Arrange are needed because the grid is never placed in a window;
                 // without layout it renders empty.
                 grid.Measure(new System.Windows.Size(_screenShot.Width, _screenShot.Height));

@@ -179,11 +179,11 @@ namespace ObreVel.Pages
         /// The new value travels in args.OriginalSource as a boxed int; raising the event resets
         /// args.Source to this control. Handlers must unbox it from OriginalSource.
         /// </summary>
-        protected virtual void OnSoundVolumeChanged(int state)
+        protected virtual void OnSoundVolumeChanged(int volume)
         {
             RoutedEventArgs args = new RoutedEventArgs();
             args.RoutedEvent = SoundVolumeChangedEvent;
-            args.Source = state;
+            args.Source = volume;
             RaiseEvent(args);
         }
         #endregion

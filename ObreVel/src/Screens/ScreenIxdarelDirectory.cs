@@ -84,7 +84,7 @@ namespace ObreVel.Screens
                 pageSD.Watch += new RoutedEventHandler(pageIxdarelDirectory_Watch); 
                 pageSD.AddIxdarel += new RoutedEventHandler(pageIxdarelDirectory_AddIxdarel);
                 pageSD.PropertyIxdarel += new RoutedEventHandler(pageIxdarelDirectory_PropertyIxdarel);
-                pageSD.RemoteIxdarel += new RoutedEventHandler(pageIxdarelDirectory_RemoteIxdarel);
+                pageSD.RemoveIxdarel += new RoutedEventHandler(pageIxdarelDirectory_RemoveIxdarel);
             }
 
             PageIxdarelAdd pageIxdarelAdd = GetTemplateChild("PART_PageIxdarelAdd") as PageIxdarelAdd;
@@ -111,7 +111,7 @@ namespace ObreVel.Screens
             SetVisibleElement("PART_PageIxdarelDirectory") ;
         }
 
-        void pageIxdarelDirectory_RemoteIxdarel(object sender, RoutedEventArgs e)
+        void pageIxdarelDirectory_RemoveIxdarel(object sender, RoutedEventArgs e)
         {
             PageMessageBox pm = GetTemplateChild("PART_PageMessageBoxDelete") as PageMessageBox;
             // Only the message box is shown. The directory page stays visible underneath until OK
