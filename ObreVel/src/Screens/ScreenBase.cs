@@ -37,9 +37,9 @@ namespace ObreVel.Screens
         /// A null element clears the current name only if the name matches it. A visible element is
         /// only cached, not made current.
         /// </summary>
-        protected void SetCurrentNameElement(FrameworkElement obj, string elementName)
+        protected void SetCurrentNameElement(FrameworkElement element, string elementName)
         {
-            if (obj == null)
+            if (element == null)
             {
                 if (elementName == this._currentElementName)
                 {
@@ -48,9 +48,9 @@ namespace ObreVel.Screens
             }
             else
             {
-                if (obj.Visibility == System.Windows.Visibility.Visible)
+                if (element.Visibility == System.Windows.Visibility.Visible)
                 {
-                    this._cachedElementName = obj.Name;
+                    this._cachedElementName = element.Name;
                 }
             }
         }
@@ -102,13 +102,13 @@ namespace ObreVel.Screens
             // Asking for the element that is already current does nothing.
             if (this._currentElementName != ElementName)
             {
-                Storyboard st1 = GetCurrentStoryboard(ElementName, "ScreenVisible");
-                Storyboard st2 = GetCurrentStoryboard(this._currentElementName, "ScreenHide");
+                Storyboard showStoryboard = GetCurrentStoryboard(ElementName, "ScreenVisible");
+                Storyboard hideStoryboard = GetCurrentStoryboard(this._currentElementName, "ScreenHide");
 
                 // Both elements are made visible. The outgoing one goes below (ZIndex -1) the
                 // incoming one (0), so the incoming one draws on top while both animate. The hide
                 // storyboard alone does not collapse the outgoing element.
-                if (st1 != null || st2 != null)
+                if (showStoryboard != null || hideStoryboard != null)
                 {
                     if (_changeTimer == null)
                     {
@@ -122,28 +122,28 @@ namespace ObreVel.Screens
                     this._newElementName = ElementName;
 
 
-                    UserControl Menu = this.GetTemplateChild(this._currentElementName) as UserControl;
-                    UserControl Menu1 = this.GetTemplateChild(this._newElementName) as UserControl;
+                    UserControl currentElement = this.GetTemplateChild(this._currentElementName) as UserControl;
+                    UserControl newElement = this.GetTemplateChild(this._newElementName) as UserControl;
 
-                    if (Menu != null)
+                    if (currentElement != null)
                     {
-                        Menu.Visibility = System.Windows.Visibility.Visible;
-                        Menu.SetValue(Canvas.ZIndexProperty, -1);
+                        currentElement.Visibility = System.Windows.Visibility.Visible;
+                        currentElement.SetValue(Canvas.ZIndexProperty, -1);
 
-                        if (st2 != null)
+                        if (hideStoryboard != null)
                         {
-                            Menu.BeginStoryboard(st2);
+                            currentElement.BeginStoryboard(hideStoryboard);
                         }
                     }
 
-                    if (Menu1 != null)
+                    if (newElement != null)
                     {
-                        Menu1.Visibility = System.Windows.Visibility.Visible;
-                        Menu1.SetValue(Canvas.ZIndexProperty, 0);
+                        newElement.Visibility = System.Windows.Visibility.Visible;
+                        newElement.SetValue(Canvas.ZIndexProperty, 0);
 
-                        if (st1 != null)
+                        if (showStoryboard != null)
                         {
-                            Menu1.BeginStoryboard(st1);
+                            newElement.BeginStoryboard(showStoryboard);
                         }
                     }
                 }

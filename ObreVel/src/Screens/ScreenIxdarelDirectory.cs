@@ -198,33 +198,33 @@ namespace ObreVel.Screens
         {
             base.SetVisibleElement(NameElement);
 
-            PageIxdarelAdd a = GetTemplateChild("PART_PageIxdarelAdd") as PageIxdarelAdd;
-            if (a != null) { a.Visibility = (NameElement == "PART_PageIxdarelAdd") ? Visibility.Visible : Visibility.Collapsed; }
+            PageIxdarelAdd pageIxdarelAdd = GetTemplateChild("PART_PageIxdarelAdd") as PageIxdarelAdd;
+            if (pageIxdarelAdd != null) { pageIxdarelAdd.Visibility = (NameElement == "PART_PageIxdarelAdd") ? Visibility.Visible : Visibility.Collapsed; }
             
-            PageIxdarelDirectory b = GetTemplateChild("PART_PageIxdarelDirectory") as PageIxdarelDirectory;
-            if (b != null) { b.Visibility = (NameElement == "PART_PageIxdarelDirectory") ? Visibility.Visible : Visibility.Collapsed; }
+            PageIxdarelDirectory pageIxdarelDirectory = GetTemplateChild("PART_PageIxdarelDirectory") as PageIxdarelDirectory;
+            if (pageIxdarelDirectory != null) { pageIxdarelDirectory.Visibility = (NameElement == "PART_PageIxdarelDirectory") ? Visibility.Visible : Visibility.Collapsed; }
 
 
-            PageMessageBox c = GetTemplateChild("PART_PageMessageBoxDelete") as PageMessageBox;
-            if (c != null) { c.Visibility = (NameElement == "PART_PageMessageBoxDelete") ? Visibility.Visible : Visibility.Collapsed; }
+            PageMessageBox pageMessageBox = GetTemplateChild("PART_PageMessageBoxDelete") as PageMessageBox;
+            if (pageMessageBox != null) { pageMessageBox.Visibility = (NameElement == "PART_PageMessageBoxDelete") ? Visibility.Visible : Visibility.Collapsed; }
         }
 
         public void UnSelectIxdarel()
         {
-            PageIxdarelDirectory a = GetTemplateChild("PART_PageIxdarelDirectory") as PageIxdarelDirectory ;
-            if (a != null) { a.UnSelectIxdarel() ; }
+            PageIxdarelDirectory pageIxdarelDirectory = GetTemplateChild("PART_PageIxdarelDirectory") as PageIxdarelDirectory ;
+            if (pageIxdarelDirectory != null) { pageIxdarelDirectory.UnSelectIxdarel() ; }
         }
 
         private void setLanguage()
         {
-            PageIxdarelDirectory a = GetTemplateChild("PART_PageIxdarelDirectory") as PageIxdarelDirectory ;
-            if (a != null) { a.languageManager = languageManager; }
+            PageIxdarelDirectory pageIxdarelDirectory = GetTemplateChild("PART_PageIxdarelDirectory") as PageIxdarelDirectory ;
+            if (pageIxdarelDirectory != null) { pageIxdarelDirectory.languageManager = languageManager; }
 
-            PageIxdarelAdd b = GetTemplateChild("PART_PageIxdarelAdd") as PageIxdarelAdd ;
-            if (b != null) { b.languageManager = languageManager; }
+            PageIxdarelAdd pageIxdarelAdd = GetTemplateChild("PART_PageIxdarelAdd") as PageIxdarelAdd ;
+            if (pageIxdarelAdd != null) { pageIxdarelAdd.languageManager = languageManager; }
 
-            PageMessageBox c = GetTemplateChild("PART_PageMessageBoxDelete") as PageMessageBox ;
-            if (c != null) { c.languageManager = languageManager; }
+            PageMessageBox pageMessageBox = GetTemplateChild("PART_PageMessageBoxDelete") as PageMessageBox ;
+            if (pageMessageBox != null) { pageMessageBox.languageManager = languageManager; }
         }
 
     }

@@ -125,8 +125,6 @@ namespace ObreVel.Screens
                 _screenIxdarelDirectory.languageManager = LanguageManager;
             }
 
-            ScreenVideo _screenVideo = this.GetTemplateChild("PART_ScreenVideo") as ScreenVideo;
-
             Pages.PageEncodingOptions _pageEncodingOptions = this.GetTemplateChild("PART_PageEncodingOptions") as Pages.PageEncodingOptions;
             if (_pageEncodingOptions != null)
             {

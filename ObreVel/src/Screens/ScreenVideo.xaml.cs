@@ -505,7 +505,6 @@ namespace ObreVel.Screens
         private void PageRemoteControl_RemoteEvent(object sender, RemoteEventArgs e)
         {
             SBILBridge.Debug.WriteTraceInformation(SBILBridge.Debug.MODULE.MOD_SDK, "[ObreVel] PageRemoteControl_RemoteEvent - Enter");
-            PagePlayVideo pagePlayVideo = GetTemplateChild("PART_PagePlayVideo") as PagePlayVideo;
             OnRemoteCommand(e.GetIRKey(), e.GetCommand());
             SBILBridge.Debug.WriteTraceInformation(SBILBridge.Debug.MODULE.MOD_SDK, "[ObreVel] PageRemoteControl_RemoteEvent - Leave");
         }
@@ -666,12 +665,12 @@ namespace ObreVel.Screens
         {
 
             string locationSDKPath = Utils.GetLocationSDKPath() + "\\";
-            string position = locationSDKPath + "Remotes";
-            string[] contados = System.IO.Directory.GetDirectories(position);
+            string remotesPath = locationSDKPath + "Remotes";
+            string[] remoteFolders = System.IO.Directory.GetDirectories(remotesPath);
             Random ran = new Random();
             // Random.Next throws when the Remotes folder has no subfolders. The returned value is
             // only the folder name, not its full path.
-            string path = contados[ran.Next(contados.Length)];
+            string path = remoteFolders[ran.Next(remoteFolders.Length)];
             path = path.Substring(path.LastIndexOf('\\') + 1);
             return path;
 
@@ -1120,11 +1119,11 @@ namespace ObreVel.Screens
             return true;
         }
 
-        // note: returns true if nCmdId is recognized, false otherwise
-        private bool SetChannel(string nCmdId, int number)
+        // note: returns true if commandId is recognized, false otherwise
+        private bool SetChannel(string commandId, int number)
         {
             teChannelCtrl ctrl;
-            switch (nCmdId)
+            switch (commandId)
             {
                 case ID_CTRL_CHANNEL_NUMBER:
                     ctrl = teChannelCtrl.CHANNEL_EXPLICIT;
