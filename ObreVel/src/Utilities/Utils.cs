@@ -8,10 +8,7 @@ namespace ObreVel.Utilities
     {
         public static String GetLocationPath()
         {
-            String path = "";
-            path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-
-            return path;
+            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         }
 
         public static String GetLocationSDKPath()
