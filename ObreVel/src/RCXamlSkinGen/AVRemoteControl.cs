@@ -388,9 +388,9 @@ namespace RCXamlSkinGen
 
                         // The first IR key for a command is kept, but count still includes every
                         // Map element, duplicates too.
-                        if (!CurrentKeyMap.Contains((string)strCmdId))
+                        if (!CurrentKeyMap.Contains(strCmdId))
                         {
-                            CurrentKeyMap.Add((string)strCmdId, (string)strIR_Key);
+                            CurrentKeyMap.Add(strCmdId, strIR_Key);
                         }
 
                         count++;
@@ -451,7 +451,7 @@ namespace RCXamlSkinGen
 
             private Boolean LookupAttribute(string path, string keyAttr, string keyValue, string valueAttr, ref string value)
             {
-                return LookupAttribute(path, keyAttr, keyValue, valueAttr, ref value, (AVRemoteControl)null);
+                return LookupAttribute(path, keyAttr, keyValue, valueAttr, ref value, null);
             }
 
             private Boolean LookupAttribute(string path, string keyAttr, string keyValue, string valueAttr, ref string value, AVRemoteControl pDefault)
@@ -483,7 +483,7 @@ namespace RCXamlSkinGen
                     return true;
                 }
 
-                return pDefault.LookupAttribute(path, keyAttr, keyValue, valueAttr, ref value, (AVRemoteControl)null);
+                return pDefault.LookupAttribute(path, keyAttr, keyValue, valueAttr, ref value, null);
             }
 
             private Boolean LookupString(String pszId, ref String strValue)
@@ -631,7 +631,7 @@ namespace RCXamlSkinGen
                             KeyMaps.Remove(id);
                         }
 
-                        KeyMaps.Add((string)id, (Hashtable)LoadKeyMap(node));
+                        KeyMaps.Add(id, LoadKeyMap(node));
                     }
                 }
 
@@ -673,8 +673,8 @@ namespace RCXamlSkinGen
                     string type = node.Name;
                     if (type == "String")
                     {
-                        String strId = (string)XamlHelpers.GetXmlAttribute(node, "cmd");
-                        String strValue = (string)XamlHelpers.GetXmlAttribute(node, "value");
+                        String strId = XamlHelpers.GetXmlAttribute(node, "cmd");
+                        String strValue = XamlHelpers.GetXmlAttribute(node, "value");
                         // Unlike links and key maps, a repeated cmd here throws instead of
                         // replacing the earlier entry.
                         Strings.Add(strId, strValue);
@@ -694,8 +694,8 @@ namespace RCXamlSkinGen
                     string type = node.Name;
                     if (type == "Shortcut")
                     {
-                        String cmd = (string)XamlHelpers.GetXmlAttribute(node, "cmd");
-                        String keys = (string)XamlHelpers.GetXmlAttribute(node, "keys");
+                        String cmd = XamlHelpers.GetXmlAttribute(node, "cmd");
+                        String keys = XamlHelpers.GetXmlAttribute(node, "keys");
                         // A repeated cmd throws here as well.
                         Shortcuts.Add(cmd, keys);
                     }
