@@ -126,13 +126,13 @@ namespace ObreVel.Controls
 
                 if (update && ItemsGrid!=null)
                 {
-                    Thickness nt2 = ItemsGrid.Margin;
+                    Thickness nt = ItemsGrid.Margin;
                     // Shifting the grid margin by the overrun animates the scroll; the real offset
                     // change happens when the animation completes or is interrupted.
-                    nt2.Left -= Overrun;
-                    nt2.Right += Overrun;
+                    nt.Left -= Overrun;
+                    nt.Right += Overrun;
                     animating = true;
-                    ItemsGrid.BeginAnimation(MarginProperty, MakeAnimation(nt2, SideAutoMarginAnimationDuration, OverrunAnimation_Completed));
+                    ItemsGrid.BeginAnimation(MarginProperty, MakeAnimation(nt, SideAutoMarginAnimationDuration, OverrunAnimation_Completed));
                 }
             }
         }
