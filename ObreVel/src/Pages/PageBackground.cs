@@ -30,21 +30,21 @@ namespace ObreVel.Pages
  
             // Sizes are rounded down to whole pixels; a layer with zero width or height makes the
             // RenderTargetBitmap constructor throw.
-            int Width = (int)source.ActualWidth;
-            int Height = (int)source.ActualHeight;
+            int width = (int)source.ActualWidth;
+            int height = (int)source.ActualHeight;
             //Create a RenderTargetBitmap for shooting the control
-            System.Windows.Media.Imaging.RenderTargetBitmap bmp = new System.Windows.Media.Imaging.RenderTargetBitmap(Width, Height, 0, 0, System.Windows.Media.PixelFormats.Pbgra32);
+            System.Windows.Media.Imaging.RenderTargetBitmap bmp = new System.Windows.Media.Imaging.RenderTargetBitmap(width, height, 0, 0, System.Windows.Media.PixelFormats.Pbgra32);
 
             //Utility for rendering controls to RenderTargetBitmaps
-            source.Measure(new System.Windows.Size(Width, Height));
-            source.Arrange(new System.Windows.Rect(0,0,Width, Height));
+            source.Measure(new System.Windows.Size(width, height));
+            source.Arrange(new System.Windows.Rect(0,0,width, height));
             bmp.Render(source);
             bmp.Freeze();
 
             image_brush = new ImageBrush(bmp);
  
-            destination.Width = Width;
-            destination.Height = Height;
+            destination.Width = width;
+            destination.Height = height;
  
             // The source is collapsed once captured, so later changes to it are never seen.
             source.Visibility = Visibility.Collapsed;

@@ -160,7 +160,7 @@ namespace ObreVel.Pages
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            //добавляем PART_VideoImage при необходимости
+            // add PART_VideoImage when the template lacks it
             if (GetTemplateChild("PART_VideoImage") == null)
             {
                 Panel root = (VisualChildrenCount > 0) ? GetVisualChild(0) as Panel : null;

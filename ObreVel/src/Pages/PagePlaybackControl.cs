@@ -425,12 +425,6 @@ namespace ObreVel.Pages
 
             Button buttonSligboxDirectory = GetTemplateChild("PART_buttonBack") as Button;
             if (buttonSligboxDirectory != null) { buttonSligboxDirectory.Click += new RoutedEventHandler(buttonSligboxDirectory_Click) ; }
-
-
-            CheckBox cbLeft = GetTemplateChild("PART_checkBoxSoundChannelLeft") as CheckBox;
-            CheckBox cbRight = GetTemplateChild("PART_checkBoxSoundChannelRight") as CheckBox;
-
-
         }
 
         private void buttonSligboxDirectory_Click(object sender, RoutedEventArgs e)
