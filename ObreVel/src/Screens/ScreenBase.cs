@@ -63,24 +63,24 @@ namespace ObreVel.Screens
         {
             if (NameElement != null)
             {
-                FrameworkElement Menu = this.GetTemplateChild(NameElement) as FrameworkElement;
+                FrameworkElement element = this.GetTemplateChild(NameElement) as FrameworkElement;
 
-                if (Menu != null)
+                if (element != null)
                 {
-                    Storyboard st = Menu.Resources[NameStoryboard] as Storyboard;
+                    Storyboard storyboard = element.Resources[NameStoryboard] as Storyboard;
 
-                    if (st != null)
+                    if (storyboard != null)
                     {
-                        return st;
+                        return storyboard;
                     }
                 }
             }
 
-            Storyboard st1 = Application.Current.Resources[NameStoryboard] as Storyboard;
+            Storyboard appStoryboard = Application.Current.Resources[NameStoryboard] as Storyboard;
 
-            if (st1 != null)
+            if (appStoryboard != null)
             {
-                return st1;
+                return appStoryboard;
             }
 
             return null;
